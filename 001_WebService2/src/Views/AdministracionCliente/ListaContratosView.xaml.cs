@@ -1,0 +1,32 @@
+using System;
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WebService2.Views.AdministracionCliente
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ListaContratosView : ContentPage
+    {
+        public ListaContratosView()
+        {
+            InitializeComponent();
+            App.Navigator.BarBackgroundColor = Color.FromHex("6fb62c");
+            App.Navigator.BarTextColor = Color.White;
+        }
+
+        private void HomeItem_Activated(object sender, EventArgs e)
+        {
+            Application.Current.MainPage = new MasterView();
+        }
+
+
+        private void WebEmpresa_Activated(object sender, EventArgs e)
+        {
+            var url = new System.Uri(string.Format("{0}", "https://empresa.example"));
+            Launcher.OpenAsync(url);
+        }
+
+    }
+}

@@ -1,0 +1,36 @@
+#region
+
+using System;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+#endregion
+
+namespace WebService2.Views.AdministracionCliente
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ReenvioFacturaView : ContentPage
+    {
+        public string NumeroContrato;
+
+        public ReenvioFacturaView()
+        {
+            InitializeComponent();
+
+            App.Navigator.BarBackgroundColor = Color.FromHex("6fb62c");
+            App.Navigator.BarTextColor = Color.White;
+        }
+
+        private void HomeItem_Activated(object sender, EventArgs e)
+        {
+            Application.Current.MainPage = new MasterView();
+        }
+
+        private void WebEmpresa_Activated(object sender, EventArgs e)
+        {
+            Uri uri = new Uri(string.Format("https://empresa.example", string.Empty));
+            Launcher.OpenAsync(uri);
+        }
+    }
+}
