@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json.Linq;
 using WebService2.DAC;
-using WebService2.DAC.DTO;
 using WebService2.DAC.DTO.Autenticacion;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 using WebService2.Comun.Servicios;
 using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
-using WebService2.Model.Seguridad;
 using WebService2.Views.Autorizacion;
 
 namespace WebService2.ViewModel.AdministracionCliente

@@ -14,7 +14,6 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using WebService2.Comun.Servicios;
 using WebService2.Model.AdministracionCliente;
-using WebService2.Model.Seguridad;
 using WebService2.Model.Comun;
 using WebService2.Views.Autorizacion;
 

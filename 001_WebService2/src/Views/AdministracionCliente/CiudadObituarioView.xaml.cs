@@ -1,5 +1,4 @@
 using System;
-using WebService2.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,10 +1,7 @@
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
 using System;
-using WebService2.Models;
 using WebService2.Services;
-using WebService2.Utilities;
-using WebService2.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -7,10 +7,11 @@ namespace WebService2.Views.AdministracionCliente
     using Xamarin.Forms.StyleSheets;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\AdministracionCliente\\DetalleContratoView.xaml")]
     public partial class DetalleContratoView : ContentPage
     {
+        private ListView ctrlListaContratos;
+
         private void InitializeComponent()
         {
             var mainGrid = new Grid();

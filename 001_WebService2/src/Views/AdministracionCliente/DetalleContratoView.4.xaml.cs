@@ -5,8 +5,10 @@ namespace WebService2.Views.AdministracionCliente
 {
     public partial class DetalleContratoView : ContentPage
     {
-        private sealed partial class d
+        private sealed partial class ItemTemplateLoader
         {
+            internal object[] parentValues;
+            internal object root;
             private static readonly Color TitleColor = Color.FromHex("#479E39");
 
             internal object LoadDataTemplate()

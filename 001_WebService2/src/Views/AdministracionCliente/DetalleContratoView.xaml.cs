@@ -1,6 +1,5 @@
 using System;
 using WebService2.Helpers;
-using WebService2.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,3 @@
-using WebService2.ViewModels.AdministracionCliente.MasterView;
-using WebService2.Views.ClienteFinal;
-using WebService2.Views.Shared.Menu;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using WebService2.Helpers;
-using WebService2.ViewModels.Autorizacion;
 using WebService2.Views.AdministracionCliente;
 using System;
 using WebService2.Views;

@@ -4,7 +4,6 @@
  * externally.
  */
 using System;
-using WebService2.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace WebService2.Views.Autorizacion

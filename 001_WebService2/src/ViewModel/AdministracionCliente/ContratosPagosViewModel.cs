@@ -1,0 +1,10 @@
+// TEMPORARY SKELETON (lead): replace with the real class.
+using WebService2.Model.AdministracionCliente;
+
+namespace WebService2.ViewModel.AdministracionCliente
+{
+    public class ContratosPagosViewModel : WebService2.Comun.KViewModelBase
+    {
+
+    }
+}

@@ -1,0 +1,1 @@
+<%@ WebService Language="c#" Codebehind="Service1.asmx.cs" Class="WebService2.Service1" %>

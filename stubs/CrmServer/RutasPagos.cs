@@ -1,0 +1,9 @@
+namespace CrmServer
+{
+    public static class RutasPagos
+    {
+        public static void Mapear(WebApplication pApp, Datos pDatos)
+        {
+        }
+    }
+}
