@@ -27,6 +27,8 @@ namespace WebService2
             //asignar el servicio web
             ManagerCrm = new Data.AdministracionCliente.RestServiceCrmManager(
                 new Data.AdministracionCliente.RestServiceCrm());
+            if (!GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.IsRegistered<DAC.AutenticacionServiceAgent>())
+                GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Register<DAC.AutenticacionServiceAgent>();
 
             //verificar el inicio de sesion
             if (!string.IsNullOrEmpty(Helpers.Settings.Usuario))

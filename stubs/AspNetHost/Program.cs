@@ -54,6 +54,7 @@ namespace AspNetHost
 		public override void SendKnownResponseHeader(int index, string value) { SendUnknownResponseHeader(GetKnownResponseHeaderName(index), value); }
 		public override void SendUnknownResponseHeader(string name, string value) { Reply.Headers.Add(new[] { name, value }); }
 		public override void SendResponseFromMemory(byte[] data, int length) { Output.Write(data, 0, length); }
+		public override void FlushResponse(bool finalFlush) { if (finalFlush) Ended.Set(); }
 		public override void EndOfRequest() { Ended.Set(); }
 	}
 
@@ -76,20 +77,24 @@ namespace AspNetHost
 			while (true)
 			{
 				var context = listener.GetContext();
-				var input = new MemoryStream();
-				context.Request.InputStream.CopyTo(input);
-				string page = context.Request.Url.AbsolutePath.TrimStart('/');
-				string query = context.Request.Url.Query.TrimStart('?');
-				Reply reply = host.Process(context.Request.HttpMethod, page, query, context.Request.ContentType, input.ToArray());
-				context.Response.StatusCode = reply.Status;
-				foreach (var header in reply.Headers)
+				try
 				{
-					if (header[0] == "Content-Type") context.Response.ContentType = header[1];
-					else if (header[0] != "Content-Length") context.Response.AddHeader(header[0], header[1]);
+					var input = new MemoryStream();
+					context.Request.InputStream.CopyTo(input);
+					string page = context.Request.Url.AbsolutePath.TrimStart('/');
+					string query = context.Request.Url.Query.TrimStart('?');
+					Reply reply = host.Process(context.Request.HttpMethod, page, query, context.Request.ContentType, input.ToArray());
+					context.Response.StatusCode = reply.Status;
+					foreach (var header in reply.Headers)
+					{
+						if (header[0] == "Content-Type") context.Response.ContentType = header[1];
+						else if (header[0] != "Content-Length") context.Response.AddHeader(header[0], header[1]);
+					}
+					context.Response.ContentLength64 = reply.Body.Length;
+					context.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
+					context.Response.Close();
 				}
-				context.Response.ContentLength64 = reply.Body.Length;
-				context.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
-				context.Response.Close();
+				catch (Exception e) { Console.Error.WriteLine(e); }
 			}
 		}
 	}

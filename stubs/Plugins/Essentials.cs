@@ -41,3 +41,42 @@ namespace Xamarin.Essentials
         public static string VersionString => Environment.OSVersion.VersionString;
     }
 }
+
+namespace Xamarin.Essentials
+{
+    // Share and save a file (ImagenQrViewModel): the app's folders sit beside the settings file;
+    // sharing prints what is shared.
+    public static class FileSystem
+    {
+        public static string AppDataDirectory => Carpeta("app");
+        public static string CacheDirectory => Carpeta("cache");
+
+        private static string Carpeta(string pNombre)
+        {
+            string vRuta = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Plugin.Settings.SettingsArchivo.Ruta)), pNombre);
+            System.IO.Directory.CreateDirectory(vRuta);
+            return vRuta;
+        }
+    }
+
+    public class ShareFile
+    {
+        public ShareFile(string fullPath) { FullPath = fullPath; }
+        public string FullPath { get; }
+    }
+
+    public class ShareFileRequest
+    {
+        public string Title { get; set; }
+        public ShareFile File { get; set; }
+    }
+
+    public static class Share
+    {
+        public static Task RequestAsync(ShareFileRequest request)
+        {
+            Console.WriteLine($"COMPARTIR: {request.Title}: {request.File.FullPath}");
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -1,12 +1,37 @@
-// TEMPORARY SKELETON (lead): replace with the real class.
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace WebService2.DAC
 {
+    /// <summary>
+    /// Llamadas HTTP del CRM sobre las extensiones de la cedula de identidad; las respuestas las
+    /// interpreta AutenticacionService. La direccion base es la de RestServiceCrm (CRM_URL).
+    /// </summary>
     public class AutenticacionServiceAgent
     {
-        public Task<HttpResponseMessage> ObtenerListaExtension() => null;
-        public Task<HttpResponseMessage> ValidarExtensionPorCedula(string extension, string cedula) => null;
+        #region Atributos
+        private readonly HttpClient client;
+        #endregion
+
+        #region Constructores
+        public AutenticacionServiceAgent()
+        {
+            string vUrlBase = Environment.GetEnvironmentVariable("CRM_URL") ?? "http://127.0.0.1:5080/";
+            client = new HttpClient { BaseAddress = new Uri(vUrlBase.TrimEnd('/') + "/") };
+        }
+        #endregion
+
+        #region Metodos
+        public Task<HttpResponseMessage> ObtenerListaExtension()
+        {
+            return client.GetAsync("api/extensiones");
+        }
+
+        public Task<HttpResponseMessage> ValidarExtensionPorCedula(string extension, string cedula)
+        {
+            return client.GetAsync($"api/extensiones/validar?extension={Uri.EscapeDataString(extension ?? string.Empty)}&cedula={Uri.EscapeDataString(cedula ?? string.Empty)}");
+        }
+        #endregion
     }
 }

@@ -232,6 +232,7 @@ namespace WebService2.ViewModel.Autorizacion
                                     return;
                                 }
                             }
+                            break;
                         }                        
                     }
                     if(vEstado == false)
