@@ -90,7 +90,7 @@ namespace WebService2.Tests
         {
             MisContratos("1234567");
             Assert.Equal(3, Filas().Length);
-            string vLote = Fila("LP-0001"), vServicio = Fila("LP-0002"), vPagado = Fila("LP-0005");
+            string vLote = Fila("100001"), vServicio = Fila("100002"), vPagado = Fila("100005");
             Assert.Contains("Estado: · VIGENTE · Producto: · LOTE (LT-04) · Ciudad: · LA PAZ · Titular: · JUAN PEREZ GOMEZ", vLote);
             Assert.Contains("botón: Pagar Cuota", vLote);
             Assert.Contains("botón: Pagar Manten.", vLote);
@@ -105,7 +105,7 @@ namespace WebService2.Tests
         public void DetalleDelContratoConSusCifrasYBotones()
         {
             MisContratos("1234567");
-            Tocar("LP-0001", "Ver Detalle");
+            Tocar("100001", "Ver Detalle");
             Esperar<DetalleContratoView>();
             // late: pending installments already due (main plan from 10 monthly, maintenance from 3 quarterly)
             int vAtrasadas = Enumerable.Range(10, 15).Count(n => new DateTime(2026, 1, 5).AddMonths(n - 1) < DateTime.Today);
@@ -120,21 +120,21 @@ namespace WebService2.Tests
         public void EstadoDeCuentaDesdeElContratoYDesdeSuDetalle()
         {
             MisContratos("1234567");
-            Tocar("LP-0002", "Estado de cuenta");
+            Tocar("100002", "Estado de cuenta");
             Entorno.Esperar(() => Entorno.Urls.LastOrDefault()?.EndsWith("/api/contratos/1002/estadocuenta") == true);
-            Tocar("LP-0001", "Ver Detalle");
+            Tocar("100001", "Ver Detalle");
             Esperar<DetalleContratoView>();
             Tocar(null, "Estado de cuenta");
             Entorno.Esperar(() => Entorno.Urls.LastOrDefault()?.EndsWith("/api/contratos/1001/estadocuenta") == true);
             using var vHttp = new HttpClient();
-            Assert.Contains("Estado de cuenta LP-0001", vHttp.GetStringAsync(Entorno.Urls.Last()).Result);
+            Assert.Contains("Estado de cuenta 100001", vHttp.GetStringAsync(Entorno.Urls.Last()).Result);
         }
 
         [Fact]
         public void PagarCuotasYMantenimientoLlevaALaConfirmacion()
         {
             MisContratos("1234567");
-            Aviso(() => Tocar("LP-0001", "Pagar Cuota"), "Active las cuotas que desea pagar");
+            Aviso(() => Tocar("100001", "Pagar Cuota"), "Active las cuotas que desea pagar");
             Esperar<DetalleDeudaContratoView>();
             Assert.Equal("", Ejecutar("toggle", Fila(" - 12 · "), "interruptor"));
             Tocar(null, "PAGAR");
@@ -143,7 +143,7 @@ namespace WebService2.Tests
 
             Entorno.Ejecutar("back");
             Entorno.Ejecutar("back");
-            Aviso(() => Tocar("LP-0001", "Pagar Manten."), "Active las cuotas que desea pagar");
+            Aviso(() => Tocar("100001", "Pagar Manten."), "Active las cuotas que desea pagar");
             Ver(Monto(30));
             Assert.Contains(" - 3 · ", Filas()[0]);
         }
@@ -152,7 +152,7 @@ namespace WebService2.Tests
         public void TildarUnaCuotaTildaLasAnterioresYElTotalLasSigue()
         {
             MisContratos("1234567");
-            Aviso(() => Tocar("LP-0001", "Pagar Cuota"), "Active las cuotas que desea pagar");
+            Aviso(() => Tocar("100001", "Pagar Cuota"), "Active las cuotas que desea pagar");
             var vCuotas = Entorno.EnHilo(() => MainViewModel.GetInstance().DetalleDeudaContrato.ColDetalleDeudaContrato.Select(c => c.Data).ToList());
             Aviso(() => Tocar(null, "PAGAR"), "Debe seleccionar la(s) cuota(s) que desea pagar");
 
@@ -226,7 +226,7 @@ namespace WebService2.Tests
         public void PagosRealizadosDelLoteConSuDocumentoYReenvio()
         {
             MisContratos("1234567");
-            Tocar("LP-0001", "Pagos Realizados");
+            Tocar("100001", "Pagos Realizados");
             Esperar<DetallePagoTabbedView>();
             Ver("(1) Cuotas  (2) Mantenimiento", "Monto Pagado en dólares:\n" + Monto(37.5m));
             Assert.Equal(9, Filas().Length);   // receipts only, not the invoices
@@ -253,16 +253,16 @@ namespace WebService2.Tests
             });
             Esperar<ContratosPagosView>();
             Aviso(() => Tocar(null, "Buscar"), "Advertencia: Debe registrar su número de contrato");
-            Assert.Equal("", Ejecutar("type", Entorno.Pantalla(), "campo:", "123456"));   // the contract access takes digits only
+            Assert.Equal("", Ejecutar("type", Entorno.Pantalla(), "campo:", "100001"));
             Tocar(null, "Buscar");
             Esperar<InicioContratoView>();
-            Ver("campo: \"123456\"");
+            Ver("campo: \"100001\"");
 
             Entorno.Ejecutar("back");
             Tocar(null, "Mis contratos");
             Esperar<ListaContratosView>();
-            Ver("LP-0001", "LP-0002", "LP-0005");
-            Aviso(() => Assert.Equal("", Ejecutar("tap", Fila("LP-0002"), "- ")), "Active las cuotas que desea pagar");
+            Ver("100001", "100002", "100005");
+            Aviso(() => Assert.Equal("", Ejecutar("tap", Fila("100002"), "- ")), "Active las cuotas que desea pagar");
             Esperar<DetalleDeudaContratoView>();
             Ver(Monto(60));
         }

@@ -69,10 +69,10 @@ namespace WebService2.Tests
         public async Task TitularesPorCedulaYPorNumeroDeContrato()
         {
             var vPorCi = await crm.GetIngresarCI("1234567");
-            Assert.Equal(new[] { "LP-0001", "LP-0002", "LP-0005" }, vPorCi.Select(t => t.NumeroContrato));
+            Assert.Equal(new[] { "100001", "100002", "100005" }, vPorCi.Select(t => t.NumeroContrato));
             Assert.All(vPorCi, t => Assert.Equal(new DateTime(1980, 5, 15), t.FechaNacimiento));
 
-            var vPorContrato = await crm.GetObtieneTitularesAsyn("LP-0005");
+            var vPorContrato = await crm.GetObtieneTitularesAsyn("100005");
             Assert.Equal(new[] { "JUAN PEREZ GOMEZ - 1234567", "MARIA LOPEZ ROJAS - 7654321" }, vPorContrato.Select(t => t.NombreCI));
             Assert.Empty(await crm.GetIngresarCI("9999999"));
             Assert.Empty(await crm.GetObtieneTitularesAsyn("XX-9999"));

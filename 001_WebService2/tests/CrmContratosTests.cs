@@ -23,7 +23,7 @@ namespace WebService2.Tests
         public async Task ContratosDetalleCuotasYCampanas()
         {
             var vContratos = await crm.GetObtenerContratosAsyn("7654321");
-            Assert.Equal(new[] { "SC-0003", "LP-0005" }, vContratos.Select(c => c.NumeroContrato));
+            Assert.Equal(new[] { "200003", "100005" }, vContratos.Select(c => c.NumeroContrato));
             Assert.Equal(("2", "JUAN PEREZ GOMEZ / MARIA LOPEZ ROJAS", 0), (vContratos[0].NumeroPlanMantenimiento, vContratos[1].NombreTitular, vContratos[1].CuotasPendientes));
 
             var vCuotas = (await crm.GetObtieneListaCuotasPendientesPorContratoAsyn(1001, "1")).Select(c => c.Data).ToList();
@@ -44,7 +44,7 @@ namespace WebService2.Tests
 
             var vRescindir = await crm.VerificarContratoCarteraRescindir(1003);
             Assert.True(vRescindir.EsValido);
-            Assert.Contains("SC-0003 se encuentra en cartera a rescindir", vRescindir.MensajeResultado);
+            Assert.Contains("200003 se encuentra en cartera a rescindir", vRescindir.MensajeResultado);
             Assert.False((await crm.VerificarContratoCarteraRescindir(1001)).EsValido);
             Assert.True((await crm.GetObtieneListaCuotasPendientesPorContratoAsyn(1003, "1"))[0].Data.Rescindir > 0);
             Assert.True((await crm.GetObtieneListaCuotasPendientesPorContratoAsyn(1004, "1"))[0].Data.Pendiente > 0);
@@ -75,7 +75,7 @@ namespace WebService2.Tests
             Assert.Contains("RECIBO N° 50010", await vHttp.GetStringAsync(vCobros[0].LinkDocumento));
             var vEstado = await crm.GetObtenerEstadoCuentaAsyn(1001);
             string vPagina = await vHttp.GetStringAsync(vEstado.DatosAdicionales["Link"].ToString());
-            Assert.Contains("Estado de cuenta LP-0001", vPagina);
+            Assert.Contains("Estado de cuenta 100001", vPagina);
             Assert.Contains("ATRASADA", vPagina);
 
             var vMantenimiento = await crm.GetObtieneListaPagosMantenimiento(1001);

@@ -1,6 +1,6 @@
 // Issue 6 job 6 and the invoice resend of job 7: the payment confirmation with its QR (share,
 // save) and its card-payment page, and the invoice resend, through the real App on the stand-in
-// device against the CRM stand-in (contract 1001 "LP-0001", plan 1, exchange rate 6.96 and
+// device against the CRM stand-in (contract 1001 "100001", plan 1, exchange rate 6.96 and
 // payment 50010 of datos/contratos.json).
 using System;
 using System.IO;
@@ -168,7 +168,7 @@ namespace WebService2.Tests
 
             // Unknown contract or plan, and no amount, are refused.
             Assert.Equal("No existe el contrato 9999", (await vCrm.GetSolicitarPagoQrAsyn(9999, 1, "US$", 10, "1-1", 1, "", "", "a@b.example")).MensajeResultado);
-            Assert.Equal("El contrato LP-0002 no tiene el plan 2", (await vCrm.GetSolicitarPagoTarjetaAsyn(1002, 2, "US$", 10, "1-1", 1, "", "", "a@b.example")).MensajeResultado);
+            Assert.Equal("El contrato 100002 no tiene el plan 2", (await vCrm.GetSolicitarPagoTarjetaAsyn(1002, 2, "US$", 10, "1-1", 1, "", "", "a@b.example")).MensajeResultado);
             Assert.False((await vCrm.GetSolicitarPagoQrAsyn(1001, 1, "US$", 0, "10-10", 1, "", "", "a@b.example")).EsValido);
 
             Assert.True((await vCrm.GetReenviarFacturaAsyn(50010, "juan.perez@correo.example")).EsValido);

@@ -97,8 +97,11 @@ namespace CrmServer
                         .Any(k => string.Equals(Texto(u, k), clave, StringComparison.OrdinalIgnoreCase))).Select(u => u.DeepClone()).ToArray();
                     foreach (JsonNode vCuenta in vCuentas)
                         vCuenta.AsObject().Remove("Contrasena");
-                    if (vCuentas.Length == 0 && Cliente(clave) != null)
-                        vCuentas = new JsonNode[] { new JsonObject { ["IdPersona"] = clave, ["TipoLogin"] = null } };
+                    // El cliente se busca por su CI, solo o seguido de la sigla de su extension.
+                    JsonNode vCliente = pDatos.Lista("clientes").FirstOrDefault(c =>
+                        Texto(c, "IdPersona") == clave || Texto(c, "IdPersona") + Texto(c, "Extension") == clave?.ToUpperInvariant());
+                    if (vCuentas.Length == 0 && vCliente != null)
+                        vCuentas = new JsonNode[] { new JsonObject { ["IdPersona"] = Texto(vCliente, "IdPersona"), ["TipoLogin"] = null } };
                     return Results.Json(new JsonArray(vCuentas));
                 }
             });

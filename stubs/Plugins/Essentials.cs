@@ -44,8 +44,8 @@ namespace Xamarin.Essentials
 
 namespace Xamarin.Essentials
 {
-    // Share and save a file (ImagenQrViewModel): the app's folders sit beside the settings file;
-    // sharing prints what is shared.
+    // Share and save a file (ImagenQrViewModel): the app's folders sit beside the settings file
+    // (settings-app, settings-cache); sharing prints what is shared.
     public static class FileSystem
     {
         public static string AppDataDirectory => Carpeta("app");
@@ -53,7 +53,8 @@ namespace Xamarin.Essentials
 
         private static string Carpeta(string pNombre)
         {
-            string vRuta = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Plugin.Settings.SettingsArchivo.Ruta)), pNombre);
+            string vAjustes = System.IO.Path.GetFullPath(Plugin.Settings.SettingsArchivo.Ruta);
+            string vRuta = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(vAjustes), System.IO.Path.GetFileNameWithoutExtension(vAjustes) + "-" + pNombre);
             System.IO.Directory.CreateDirectory(vRuta);
             return vRuta;
         }

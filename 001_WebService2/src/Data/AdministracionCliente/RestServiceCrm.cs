@@ -45,6 +45,8 @@ namespace WebService2.Data.AdministracionCliente
 
         private async Task<T> EnviarAsync<T>(HttpRequestMessage pSolicitud)
         {
+            // Quien llama termina lo que hace (crear la vista, apilarla) antes de ver la respuesta.
+            await Task.Yield();
             string vToken = string.IsNullOrEmpty(Token) ? Helpers.Settings.Token : Token;
             if (!string.IsNullOrEmpty(vToken))
                 pSolicitud.Headers.Authorization = new AuthenticationHeaderValue("Bearer", vToken);

@@ -232,7 +232,6 @@ namespace WebService2.ViewModel.Autorizacion
                                     return;
                                 }
                             }
-                            break;
                         }                        
                     }
                     if(vEstado == false)
