@@ -17,8 +17,7 @@ namespace WebService2.DAC
         #region Constructores
         public AutenticacionServiceAgent()
         {
-            string vUrlBase = Environment.GetEnvironmentVariable("CRM_URL") ?? "http://127.0.0.1:5080/";
-            client = new HttpClient { BaseAddress = new Uri(vUrlBase.TrimEnd('/') + "/") };
+            client = new HttpClient { BaseAddress = Data.AdministracionCliente.RestServiceCrm.UrlBase };
         }
         #endregion
 

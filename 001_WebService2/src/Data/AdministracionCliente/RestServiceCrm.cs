@@ -19,13 +19,16 @@ namespace WebService2.Data.AdministracionCliente
 
         #region Propiedades
         public string Token { get; set; }
+
+        /// <summary>Direccion del CRM: la variable de entorno CRM_URL o este equipo.</summary>
+        public static Uri UrlBase =>
+            new Uri((Environment.GetEnvironmentVariable("CRM_URL") ?? "http://127.0.0.1:5080/").TrimEnd('/') + "/");
         #endregion
 
         #region Constructores
         public RestServiceCrm()
         {
-            string vUrlBase = Environment.GetEnvironmentVariable("CRM_URL") ?? "http://127.0.0.1:5080/";
-            client = new HttpClient { BaseAddress = new Uri(vUrlBase.TrimEnd('/') + "/") };
+            client = new HttpClient { BaseAddress = UrlBase };
         }
         #endregion
 

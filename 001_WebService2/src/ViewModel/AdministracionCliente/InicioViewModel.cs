@@ -46,9 +46,9 @@ namespace WebService2.ViewModel.AdministracionCliente
         #region Constructores
         public InicioViewModel()
         {
-            // La misma direccion del CRM que usa RestServiceCrm; un equipo local es el de pruebas.
-            string vUrlCrm = Environment.GetEnvironmentVariable("CRM_URL") ?? "http://127.0.0.1:5080/";
-            EsAmbientePruebas = new Uri(vUrlCrm).IsLoopback;
+            // Un CRM en este mismo equipo es el de pruebas.
+            Uri vUrlCrm = Data.AdministracionCliente.RestServiceCrm.UrlBase;
+            EsAmbientePruebas = vUrlCrm.IsLoopback;
             NombreAmbiente = EsAmbientePruebas ? "AMBIENTE DE PRUEBAS: " + vUrlCrm : "PRODUCCION";
             PerfilCommand = new RelayCommand(Perfil);
             VerContratoCommand = new RelayCommand(VerContrato);
