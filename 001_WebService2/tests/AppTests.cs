@@ -1,12 +1,9 @@
 // The app started as the host starts it, on the stand-in phone: the first screen and its menu,
 // without and with a saved login.
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using WebService2.Dispositivo;
-using WebService2.Host;
 using WebService2.Views.AdministracionCliente;
 using Xamarin.Forms;
 using Xunit;
@@ -16,18 +13,6 @@ using Xunit;
 
 namespace WebService2.Tests
 {
-    internal static class EntornoDePruebas
-    {
-        /// <summary>Before any test: the saved settings (login) go to a file of this test run.</summary>
-        [ModuleInitializer]
-        internal static void Preparar()
-        {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WEBSERVICE2_SETTINGS")))
-                Environment.SetEnvironmentVariable("WEBSERVICE2_SETTINGS",
-                    Path.Combine(Path.GetTempPath(), "webservice2-tests-" + Environment.ProcessId, "settings.json"));
-        }
-    }
-
     public class AppTests : IDisposable
     {
         /// <summary>After each test: no saved login for the tests that follow.</summary>
@@ -36,11 +21,7 @@ namespace WebService2.Tests
         private static readonly string[] MenuPublico =
             { "PAGOS ON-LINE", "CANALES DE PAGO", "OBITUARIOS", "INHUMADOS", "CAMPAÑAS", "REALIZAR CONSULTA" };
 
-        private static App Iniciar(string usuarioGuardado)
-        {
-            Helpers.Settings.Usuario = usuarioGuardado;
-            return Programa.IniciarApp();
-        }
+        private static App Iniciar(string usuarioGuardado) => Entorno.NuevaApp(usuarioGuardado);
 
         /// <summary>The titles of the rows of the list on the screen ("  [N] - TITLE").</summary>
         private static string[] Filas(string pantalla) =>
