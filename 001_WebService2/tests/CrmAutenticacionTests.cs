@@ -20,15 +20,10 @@ namespace WebService2.Tests
         private Microsoft.AspNetCore.Builder.WebApplication servidor;
         private RestServiceCrmManager crm;
 
-        public async Task InitializeAsync()
+        public Task InitializeAsync()
         {
-            Entorno.Iniciar();
-            servidor = CrmServer.CrmServidor.Crear("http://127.0.0.1:0");
-            await servidor.StartAsync();
-            string vAnterior = Environment.GetEnvironmentVariable("CRM_URL");
-            Environment.SetEnvironmentVariable("CRM_URL", servidor.Urls.First());
-            crm = new RestServiceCrmManager(new RestServiceCrm());
-            Environment.SetEnvironmentVariable("CRM_URL", vAnterior);
+            servidor = Entorno.ConCrmPropio(() => crm = new RestServiceCrmManager(new RestServiceCrm()));
+            return Task.CompletedTask;
         }
 
         public async Task DisposeAsync() => await servidor.DisposeAsync();

@@ -55,6 +55,21 @@ namespace WebService2.Tests
             return vApp;
         }
 
+        /// <summary>
+        /// Un CRM de prueba solo para quien lo pide (las pruebas que cambian cuentas): lo que
+        /// pCrear construye habla con el; luego CRM_URL vuelve al comun.
+        /// </summary>
+        public static Microsoft.AspNetCore.Builder.WebApplication ConCrmPropio(Action pCrear)
+        {
+            Iniciar();
+            var vCrm = CrmServidor.Crear("http://127.0.0.1:0");
+            vCrm.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("CRM_URL", vCrm.Urls.First());
+            try { pCrear(); }
+            finally { Environment.SetEnvironmentVariable("CRM_URL", UrlCrm); }
+            return vCrm;
+        }
+
         public static void EnHilo(Action accion) => DispositivoTexto.EnHiloPrincipal(accion);
         public static T EnHilo<T>(Func<T> funcion) => DispositivoTexto.EnHiloPrincipal(funcion);
 

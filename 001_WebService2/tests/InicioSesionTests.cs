@@ -5,7 +5,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using CrmServer;
 using Microsoft.AspNetCore.Builder;
 using WebService2.ViewModel;
 using WebService2.Views.AdministracionCliente;
@@ -31,11 +30,7 @@ namespace WebService2.Tests
         /// <summary>A new App talking to a CRM stand-in of this test only.</summary>
         private void AppConCrmPropio(string pUsuario = null)
         {
-            crmPropio = CrmServidor.Crear("http://127.0.0.1:0");
-            crmPropio.StartAsync().GetAwaiter().GetResult();
-            Environment.SetEnvironmentVariable("CRM_URL", crmPropio.Urls.First());
-            try { Entorno.NuevaApp(pUsuario); }
-            finally { Environment.SetEnvironmentVariable("CRM_URL", Entorno.UrlCrm); }
+            crmPropio = Entorno.ConCrmPropio(() => Entorno.NuevaApp(pUsuario));
         }
 
         /// <summary>The device command on the (pVez-th) enabled element whose line holds the text.</summary>
