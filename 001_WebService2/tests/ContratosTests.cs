@@ -1,4 +1,4 @@
-// Issue 6 jobs 1-5, 7 and 8: contracts, their detail and statement, paying installments,
+// Contracts: the customer's contracts, their detail and statement, paying installments,
 // campaigns and payments made, through the real App on the stand-in device against the CRM
 // stand-in (seed: datos/contratos.json). Pages that nothing opens are shown as a command would.
 using System;

@@ -1,11 +1,14 @@
-// Issue 5 jobs 1-10: start and menu, home, and the sign-in pages, through the real App on the
-// stand-in device against the CRM stand-in. Tests that change accounts use a CRM stand-in of
+// Start and menu, home, the sign-in pages (ID card, user, contract, SMS code), account activation,
+// forgotten password, profile and password change, through the real App on the stand-in device
+// against the CRM stand-in, and the ID-card extensions of AutenticacionService. Tests that change accounts use a CRM stand-in of
 // their own (fresh seed data); the SMS codes are read from what the stand-in prints.
 using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using WebService2.Services.Autorizacion;
 using WebService2.ViewModel;
 using WebService2.Views.AdministracionCliente;
 using WebService2.Views.Autorizacion;
@@ -268,10 +271,11 @@ namespace WebService2.Tests
             Aviso("Se ha solicitado el registro de usuario con éxito", () => Tocar("botón: Activar cuenta"));
             En<LoginUsuarioView>();
             Assert.Equal("EMAIL", App.ManagerCrm.GetObtenerUsuarioAsyn("7654321").Result.Single().TipoLogin);
+            Assert.DoesNotContain(Entorno.Alertas, a => a.Contains("no tenemos registrado su correo"));
         }
 
         [Fact]
-        public void ActivarCuentaAvisaSinNumeroSinExtensionSinCorreoYCorreoInvalido()
+        public void ActivarCuentaAvisaSinNumeroSinExtensionSinCorreoCorreoInvalidoYClienteSinCorreos()
         {
             Entorno.NuevaApp();
             AlIngresoConUsuario();
@@ -285,6 +289,8 @@ namespace WebService2.Tests
             Aviso("Debe seleccionar un correo electrónico", () => Tocar("botón: Activar cuenta"));
             Orden("pick", "lista: Cuenta de Correo", "1");
             Aviso("No se cuenta con los datos válidos", () => Tocar("botón: Activar cuenta"));
+            Orden("type", "(Número CI...)", "5555555");
+            Aviso("no tenemos registrado su correo", () => Orden("pick", "lista: Extensión", "3"));
             Assert.IsType<RegistroView>(Entorno.PaginaActual);
         }
 
@@ -374,6 +380,18 @@ namespace WebService2.Tests
             Aviso("Su contraseña fue actualizada correctamente", () => Tocar("botón: Cambiar contraseña"));
             En<PerfilView>();
             Assert.True(App.ManagerCrm.GetIngresar("1234567", "NuevaClave1").Result.EsValido);
+        }
+
+        [Fact]
+        public async Task ExtensionesDeCedulaPorElServicioDeAutenticacion()
+        {
+            Entorno.NuevaApp();
+            var vServicio = new AutenticacionService();
+            var vLista = await vServicio.ObtenerListaExtension();
+            Assert.Contains(vLista, e => e.CodExtension == 2 && e.Descripcion == "LA PAZ");
+            Assert.Equal("LP", (await vServicio.ValidarExtensionPorCedula("2", "1234567")).Sigla);
+            Assert.Equal(0, (await vServicio.ValidarExtensionPorCedula("7", "1234567")).CodExtension);
+            Assert.Equal(0, (await vServicio.ValidarExtensionPorCedula("2", "9999999")).CodExtension);
         }
         #endregion
     }

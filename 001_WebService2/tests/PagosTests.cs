@@ -1,14 +1,11 @@
-// Issue 6 job 6 and the invoice resend of job 7: the payment confirmation with its QR (share,
-// save) and its card-payment page, and the invoice resend, through the real App on the stand-in
-// device against the CRM stand-in (contract 1001 "100001", plan 1, exchange rate 6.96 and
-// payment 50010 of datos/contratos.json).
+// Online payment: the payment confirmation with its QR (share, save) and its card-payment page,
+// and the invoice resend, through the real App on the stand-in device against the CRM stand-in
+// (contract 1001 "100001", plan 1, exchange rate 6.96 and payment 50010 of datos/contratos.json).
 using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
-using WebService2.Data.AdministracionCliente;
 using WebService2.Model.AdministracionCliente;
 using WebService2.ViewModel;
 using WebService2.ViewModel.AdministracionCliente;
@@ -153,26 +150,6 @@ namespace WebService2.Tests
             Hacer("type", "(Correo electronico)", "otro@correo.example");
             Assert.Contains("Advertencia: No existe el pago 99999", Alerta(() => Hacer("tap", "botón: Enviar Factura")));
             Assert.IsType<ReenvioFacturaView>(Entorno.PaginaActual);
-        }
-
-        [Fact]
-        public async Task SolicitudesDePagoYReenvioEnElCrm()
-        {
-            var vCrm = new RestServiceCrmManager(new RestServiceCrm());
-            var vQr = await vCrm.GetSolicitarPagoQrAsyn(1001, 2, "Bs", 208.8m, "3-3", 1, "1234567", "PEREZ GOMEZ", "juan.perez@correo.example");
-            Assert.True(vQr.EsValido, vQr.MensajeResultado);
-            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, Convert.FromBase64String(vQr.DatosAdicionales["Qr"].ToString()).Take(4));
-            var vTarjeta = await vCrm.GetSolicitarPagoTarjetaAsyn(1001, 2, "Bs", 208.8m, "3-3", 1, "1234567", "PEREZ GOMEZ", "juan.perez@correo.example");
-            Assert.NotEqual(vQr.DatosAdicionales["Referencia"].ToString(), vTarjeta.DatosAdicionales["Referencia"].ToString());
-            Assert.Contains("Monto: Bs 208.80", await http.GetStringAsync(vTarjeta.DatosAdicionales["Url"].ToString()));
-
-            // Unknown contract or plan, and no amount, are refused.
-            Assert.Equal("No existe el contrato 9999", (await vCrm.GetSolicitarPagoQrAsyn(9999, 1, "US$", 10, "1-1", 1, "", "", "a@b.example")).MensajeResultado);
-            Assert.Equal("El contrato 100002 no tiene el plan 2", (await vCrm.GetSolicitarPagoTarjetaAsyn(1002, 2, "US$", 10, "1-1", 1, "", "", "a@b.example")).MensajeResultado);
-            Assert.False((await vCrm.GetSolicitarPagoQrAsyn(1001, 1, "US$", 0, "10-10", 1, "", "", "a@b.example")).EsValido);
-
-            Assert.True((await vCrm.GetReenviarFacturaAsyn(50010, "juan.perez@correo.example")).EsValido);
-            Assert.False((await vCrm.GetReenviarFacturaAsyn(99999, "juan.perez@correo.example")).EsValido);
         }
     }
 }

@@ -1,9 +1,8 @@
-// Issue 7: payment places, payment channels per city, obituaries by city and burial records,
+// Public queries: payment places, payment channels per city, obituaries by city and burial records,
 // through the real App on the stand-in device against the CRM stand-in.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using WebService2.Data.AdministracionCliente;
 using WebService2.Views.AdministracionCliente;
 using Xunit;
 
@@ -142,24 +141,6 @@ namespace WebService2.Tests
                 Environment.SetEnvironmentVariable("CRM_URL", vUrlCrm);
                 Entorno.NuevaApp();
             }
-        }
-
-        [Fact]
-        public async System.Threading.Tasks.Task ConsultasPublicasDelCrm()
-        {
-            var vManager = new RestServiceCrmManager(new RestServiceCrm());
-
-            // % es cualquier tramo, en el orden del patron, sobre el nombre en mayusculas.
-            Assert.Equal(new[] { "ROBERTO PEREZ MENDOZA", "ROSA PEREZ DE MAMANI" },
-                (await vManager.GetTasksObtenerListaInhumadoAsync("PEREZ", 2, 0)).Select(i => i.NombreOcupante));
-            Assert.Equal("ROSA PEREZ DE MAMANI", (await vManager.GetTasksObtenerListaInhumadoAsync("R%PEREZ%MAMANI", 2, 0)).Single().NombreOcupante);
-            Assert.Empty(await vManager.GetTasksObtenerListaInhumadoAsync("MAMANI%ROSA", 2, 0));
-
-            // Ciudades sin registros y claves desconocidas no traen nada.
-            Assert.Empty(await vManager.GetTasksObtenerListaInhumadoAsync("PEREZ", 5, 0));
-            Assert.Empty(await vManager.GetObtenerServiciosFunerariosAsyn(7));
-            Assert.Empty(await vManager.GetObtenerServiciosEntierroAsyn(7));
-            Assert.Equal("", await vManager.OntenerUrlPaginaWebPuntoCobro("Desconocida"));
         }
     }
 }

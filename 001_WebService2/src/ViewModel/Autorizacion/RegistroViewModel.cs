@@ -314,10 +314,8 @@ namespace WebService2.ViewModel.Autorizacion
                 ListaCorreo = DatosCliente.CorreosElectronicos;
                 ListaCelular = DatosCliente.TelefonosCelulares;
 
-                // The e-mail warning fires for a null list or one with fewer than four entries,
-                // and only in e-mail mode; for example a single registered address still triggers
-                // it.
-                if (ListaCorreo == null || ListaCorreo.Count < 4){
+                // The e-mail warning fires for a null or empty list, and only in e-mail mode.
+                if (ListaCorreo == null || ListaCorreo.Count == 0){
                 if (SelectedEmail == true) 
                     await Application.Current.MainPage.DisplayAlert("Advertencia", "Estimado cliente, no tenemos registrado su correo electrónico. Contáctese con nuestra línea gratuita 800-00-0000 en los siguientes horarios de 9:00 AM a 18:00 PM para registrar el mismo y vuelva a intentar. Disculpe las molestias.", "Aceptar");
                 }
