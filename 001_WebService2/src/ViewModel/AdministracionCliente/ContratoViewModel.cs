@@ -4,6 +4,8 @@
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
 using WebService2.Comun;
 using WebService2.Comun.Servicios;
 using WebService2.Model.AdministracionCliente;
@@ -14,7 +16,6 @@ namespace WebService2.ViewModel.AdministracionCliente
     public class ContratoViewModel : KViewModelBase
     {
         #region Atributos
-        private ApiService apiService;
         private bool _isRefreshing;
         private ObservableCollection<ContratoItemViewModel> _colContrato = new ObservableCollection<ContratoItemViewModel>();
         #endregion
@@ -39,7 +40,6 @@ namespace WebService2.ViewModel.AdministracionCliente
         public ContratoViewModel(string pIdPersona)
         {
             IdPersona = pIdPersona;
-            apiService = new ApiService();
             ObtenerListaContratos();
         }
         #endregion
@@ -48,30 +48,34 @@ namespace WebService2.ViewModel.AdministracionCliente
         internal async void ObtenerListaContratos()
         {
             IsRefreshing = true;
-            var vConexion = await apiService.CheckConnection();
+            List<ContratoModel> vContratos = await ObtenerContratos(IdPersona);
+            IsRefreshing = false;
+            if (vContratos != null)
+                ColContrato = new ObservableCollection<ContratoItemViewModel>(vContratos.Select(c => new ContratoItemViewModel(c)));
+        }
+
+        /// <summary>
+        /// The person's contracts from the CRM (also for ListaContratosViewModel); null, after the
+        /// warning and going back, when there is no connection or no contract.
+        /// </summary>
+        internal static async Task<List<ContratoModel>> ObtenerContratos(string pIdPersona)
+        {
+            var vConexion = await new ApiService().CheckConnection();
             if (!vConexion.IsSuccess)
             {
                 await Application.Current.MainPage.DisplayAlert("Advertencia", vConexion.Message, "Aceptar");
-                IsRefreshing = false;
                 await App.Navigator.PopAsync();
-                return;
+                return null;
             }
 
-            List<ContratoModel> vContratos = await App.ManagerCrm.GetObtenerContratosAsyn(IdPersona);
-            IsRefreshing = false;
-
+            List<ContratoModel> vContratos = await App.ManagerCrm.GetObtenerContratosAsyn(pIdPersona);
             if (vContratos == null || vContratos.Count == 0)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "No se encontraron contratos a su nombre", "Aceptar");
                 await App.Navigator.PopAsync();
-                return;
+                return null;
             }
-
-            ColContrato = new ObservableCollection<ContratoItemViewModel>();
-            foreach (ContratoModel vContrato in vContratos)
-            {
-                ColContrato.Add(new ContratoItemViewModel(vContrato));
-            }
+            return vContratos;
         }
         #endregion
     }

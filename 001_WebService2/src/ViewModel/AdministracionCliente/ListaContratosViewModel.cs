@@ -5,16 +5,13 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using WebService2.Comun;
-using WebService2.Comun.Servicios;
 using WebService2.Model.AdministracionCliente;
-using Xamarin.Forms;
 
 namespace WebService2.ViewModel.AdministracionCliente
 {
     public class ListaContratosViewModel : KViewModelBase
     {
         #region Atributos
-        private ApiService apiService;
         private bool _isRefreshing;
         private ObservableCollection<ContratoModel> _colContrato = new ObservableCollection<ContratoModel>();
         #endregion
@@ -39,7 +36,6 @@ namespace WebService2.ViewModel.AdministracionCliente
         public ListaContratosViewModel(string pIdPersona)
         {
             IdPersona = pIdPersona;
-            apiService = new ApiService();
             ObtenerListaContratos();
         }
         #endregion
@@ -48,26 +44,10 @@ namespace WebService2.ViewModel.AdministracionCliente
         internal async void ObtenerListaContratos()
         {
             IsRefreshing = true;
-            var vConexion = await apiService.CheckConnection();
-            if (!vConexion.IsSuccess)
-            {
-                await Application.Current.MainPage.DisplayAlert("Advertencia", vConexion.Message, "Aceptar");
-                IsRefreshing = false;
-                await App.Navigator.PopAsync();
-                return;
-            }
-
-            List<ContratoModel> vContratos = await App.ManagerCrm.GetObtenerContratosAsyn(IdPersona);
+            List<ContratoModel> vContratos = await ContratoViewModel.ObtenerContratos(IdPersona);
             IsRefreshing = false;
-
-            if (vContratos == null || vContratos.Count == 0)
-            {
-                await Application.Current.MainPage.DisplayAlert("Información", "No se encontraron contratos a su nombre", "Aceptar");
-                await App.Navigator.PopAsync();
-                return;
-            }
-
-            ColContrato = new ObservableCollection<ContratoModel>(vContratos);
+            if (vContratos != null)
+                ColContrato = new ObservableCollection<ContratoModel>(vContratos);
         }
         #endregion
     }
