@@ -1,6 +1,7 @@
 /*
- * Code-behind for the menu whose buttons lead to obituaries, payment places and contracts. Only
- * the payment-place handler navigates, by pushing a new page onto the app-wide navigation page.
+ * Code-behind for the menu whose buttons lead to obituaries, payment places and contracts. The
+ * burial-obituary handler shows the burial-service list in the menu's body; the payment-place
+ * handler pushes a new page onto the app-wide navigation page.
  */
 using System;
 using Xamarin.Essentials;
@@ -27,7 +28,8 @@ namespace WebService2
         {
             Views.AdministracionCliente.ObituarioEntierroView obituarioEntierroView = new Views.AdministracionCliente.ObituarioEntierroView();
             ContendedorCuerpo.Children.Clear();
-
+            ContendedorCuerpo.BindingContext = obituarioEntierroView.BindingContext;
+            ContendedorCuerpo.Children.Add(obituarioEntierroView.Content);
         }
 
         private void BtnInhumado_Clicked(object sender, EventArgs e)

@@ -240,6 +240,12 @@ namespace WebService2.Tests
             Entorno.Esperar(() => Entorno.Urls.LastOrDefault()?.EndsWith("/api/documentos/50010") == true);
             Tocar(" - 9 · ", "Enviar");
             Esperar<ReenvioFacturaView>();
+
+            // A movement with no template code is no receipt.
+            MisContratos("5555555");
+            Tocar("300004", "Pagos Realizados");
+            Esperar<DetallePagoTabbedView>();
+            Entorno.Esperar(() => Filas().Length == 4);
         }
 
         [Fact]

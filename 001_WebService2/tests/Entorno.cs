@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using CrmServer;
+using Microsoft.AspNetCore.Builder;
 using WebService2.Dispositivo;
 using WebService2.Host;
 using Xamarin.Forms;
@@ -57,12 +58,18 @@ namespace WebService2.Tests
 
         /// <summary>
         /// Un CRM de prueba solo para quien lo pide (las pruebas que cambian cuentas): lo que
-        /// pCrear construye habla con el; luego CRM_URL vuelve al comun.
+        /// pCrear construye habla con el; luego CRM_URL vuelve al comun. Las rutas pRutasCaidas
+        /// responden 503, como un CRM caido.
         /// </summary>
-        public static Microsoft.AspNetCore.Builder.WebApplication ConCrmPropio(Action pCrear)
+        public static WebApplication ConCrmPropio(Action pCrear, params string[] pRutasCaidas)
         {
             Iniciar();
             var vCrm = CrmServidor.Crear("http://127.0.0.1:0");
+            vCrm.Use(async (c, siguiente) =>
+            {
+                if (pRutasCaidas.Contains(c.Request.Path.Value)) c.Response.StatusCode = 503;
+                else await siguiente();
+            });
             vCrm.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("CRM_URL", vCrm.Urls.First());
             try { pCrear(); }

@@ -1,7 +1,8 @@
 // Start and menu, home, the sign-in pages (ID card, user, contract, SMS code), account activation,
-// forgotten password, profile and password change, through the real App on the stand-in device
-// against the CRM stand-in, and the ID-card extensions of AutenticacionService. Tests that change accounts use a CRM stand-in of
-// their own (fresh seed data); the SMS codes are read from what the stand-in prints.
+// forgotten password, profile and password change, and each sign-in page when the CRM gives no
+// answer, through the real App on the stand-in device against the CRM stand-in, and the ID-card
+// extensions of AutenticacionService. Tests that change accounts or need a failing CRM use a CRM
+// stand-in of their own (fresh seed data); the SMS codes are read from what the stand-in prints.
 using System;
 using System.IO;
 using System.Linq;
@@ -234,6 +235,7 @@ namespace WebService2.Tests
             Orden("type", "(Número de contrato)", "100005");
             Aviso("Seleccione su nombre", () => Tocar("botón: Buscar contrato"));
             Ver("0) JUAN PEREZ GOMEZ - 1234567 | 1) MARIA LOPEZ ROJAS - 7654321");
+            Aviso("Debe seleccionar su nombre", () => Tocar("botón: Ingresar"));
             Aviso("Debe ingresar su fecha de nacimiento", () => Orden("pick", "lista: Nombre y Documento", "1"));
             Fecha(2, 11, 1975);
             Tocar("botón: Ingresar");
@@ -337,10 +339,47 @@ namespace WebService2.Tests
             Aviso("Debe ingresar su número de carnet", () => Tocar("botón: Cambiar contraseña"));
             Orden("type", "(Ingrese su número de carnet...)", "5555555");
             Aviso("Se creó la cuenta con un número de celular", () => Tocar("botón: Cambiar contraseña"));
+            Orden("type", "(Ingrese su número de carnet...)", "7654321");
+            Aviso("No se tiene una cuenta activa para el usuario 7654321", () => Tocar("botón: Cambiar contraseña"));
+            Entorno.Esperar(() => Main.OlvidePassword.IsEnabled);
+            Assert.IsType<OlvidePasswordView>(Entorno.PaginaActual);
             Orden("type", "(Ingrese su número de carnet...)", "1234567LP");
             Aviso("Se envió una nueva contraseña al correo electrónico juan.perez@correo.example", () => Tocar("botón: Cambiar contraseña"));
             En<LoginUsuarioView>();
             Assert.False(App.ManagerCrm.GetIngresar("1234567", "Clave123").Result.EsValido);
+        }
+
+        [Fact]
+        public void SinRespuestaDelCrmLasPaginasDeIngresoAvisanYSeReactivan()
+        {
+            crmPropio = Entorno.ConCrmPropio(() => Entorno.NuevaApp(), "/api/autenticacion/ingresar",
+                "/api/titulares/contrato/100001", "/api/usuarios/olvide");
+            AlIngreso();
+            Orden("type", "(Ej. 12345678)", "1234567");
+            Fecha(15, 5, 1980);
+            Aviso("No se pudo iniciar sesión", () => Tocar("botón: Iniciar sesión"));
+
+            Tocar("botón: Acceso por contrato");
+            En<InicioContratoView>();
+            Orden("type", "(Número de contrato)", "100001");
+            Aviso("No se encontro ningún contrato con el número 100001", () => Tocar("botón: Buscar contrato"));
+            Assert.False(Main.InicioContrato.IsVisible);
+            Orden("type", "(Número de contrato)", "100005");
+            Aviso("Seleccione su nombre", () => Tocar("botón: Buscar contrato"));
+            Orden("pick", "lista: Nombre y Documento", "1");
+            Fecha(2, 11, 1975);
+            Aviso("No se pudo iniciar sesión", () => Tocar("botón: Ingresar"));
+
+            Entorno.Ejecutar("back");
+            Tocar("botón: Acceso con usuario");
+            Orden("type", "(Ej: 8965478LP)", "1234567lp");
+            Orden("type", "(Contraseña)", "Clave123");
+            Aviso("No se pudo iniciar sesión", () => Tocar("botón: Iniciar sesión"));
+            Entorno.Esperar(() => Main.LoginUsuario.IsEnabled);
+            Tocar("botón: Olvide mi contraseña");
+            Orden("type", "(Ingrese su número de carnet...)", "1234567LP");
+            Aviso("No se pudo restablecer la contraseña", () => Tocar("botón: Cambiar contraseña"));
+            Entorno.Esperar(() => Main.OlvidePassword.IsEnabled);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
-// Public queries: payment places, payment channels per city, obituaries by city and burial records,
-// through the real App on the stand-in device against the CRM stand-in.
+// Public queries: payment places, payment channels per city, obituaries by city (also in the root
+// menu's body) and burial records, through the real App on the stand-in device against the CRM
+// stand-in.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -97,6 +98,11 @@ namespace WebService2.Tests
             Ver("MARIO SUAREZ VACA", "SECTOR B", "19/03/2025");
             Hacer("tap", "botón: Ubicación");
             Entorno.Esperar(() => Entorno.Urls.Contains("https://mapas.example/valle-sereno/sector-b"));
+
+            // The root menu's burial button shows the same list in its body.
+            Entorno.EnHilo(() => Xamarin.Forms.Application.Current.MainPage = new MainPage());
+            Hacer("tap", "botón: Obituario (Entierro)");
+            Ver("MARIO SUAREZ VACA", "SECTOR B");
         }
 
         [Fact]

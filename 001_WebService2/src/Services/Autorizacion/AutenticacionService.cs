@@ -38,7 +38,7 @@ namespace WebService2.Services.Autorizacion
             }
             catch (Exception e)
             {
-                return null;
+                return new List<ExtensionDto>();
             }
 
         }

@@ -157,8 +157,8 @@ namespace WebService2.ViewModel.AdministracionCliente
             // ToList materialises the filter before the property is replaced below. A lazy query
             // would otherwise read from ColDetallePagosContrato after it had been swapped for the
             // new empty collection. Only the first character is compared, so "01" and "0" are kept
-            // while "FA" is dropped.
-            List<PagosRealizadosModel> vColPagosRealizados = this.ColDetallePagosContrato.Where(p => p.IdPlantillaMovimiento.Substring(0,1).ToString() == "0").Select(p => p).ToList();
+            // while "FA" and an empty or missing code are dropped.
+            List<PagosRealizadosModel> vColPagosRealizados = this.ColDetallePagosContrato?.Where(p => p.IdPlantillaMovimiento?.StartsWith("0") == true).Select(p => p).ToList();
 
             // Both branches end with a fresh collection instance, so when nothing matches, the
             // screen binds to an empty list rather than the unfiltered one.

@@ -129,7 +129,7 @@ namespace WebService2.ViewModel.Autorizacion
             else
             {
                 vObjResultado = await App.ManagerCrm.GetObtieneTitularesAsyn(NumeroContrato);
-                if (vObjResultado != null && vObjResultado.Count == 0)
+                if (vObjResultado == null || vObjResultado.Count == 0)
                 {
                     await Application.Current.MainPage.DisplayAlert("Advertencia", "No se encontro ningún contrato con el número " + NumeroContrato, "Aceptar");
                 }
@@ -142,7 +142,7 @@ namespace WebService2.ViewModel.Autorizacion
                 {
                     TitularSelecionado = vObjResultado[0];
                 }
-                else
+                else if (vObjResultado != null && vObjResultado.Count > 1)
                 {
                     await Application.Current.MainPage.DisplayAlert("Información", "Seleccione su nombre y número de documento, si sus datos no aparecen puede comunicarse con nuestra linea gratuita 800-10-0000 en horarios de oficina.", "Aceptar");
                 }
@@ -157,6 +157,11 @@ namespace WebService2.ViewModel.Autorizacion
         }
         private async void Ingresar()
         {
+            if (TitularSelecionado == null)
+            {
+                await Application.Current.MainPage.DisplayAlert("Advertencia", "Debe seleccionar su nombre y número de documento", "Aceptar");
+                return;
+            }
             this.IsRunning = true;
             ResultadoModel Resultado = new ResultadoModel();
 
@@ -189,6 +194,10 @@ namespace WebService2.ViewModel.Autorizacion
                         this.IsEnabled = true;
                         return;
                     }
+                }
+                else
+                {
+                    await Application.Current.MainPage.DisplayAlert("Advertencia", "No se pudo iniciar sesión, vuelva a intentar más tarde", "Aceptar");
                 }
             }
             else

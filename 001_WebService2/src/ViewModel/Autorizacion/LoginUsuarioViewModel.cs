@@ -113,6 +113,9 @@ namespace WebService2.ViewModel.Autorizacion
                 if (string.IsNullOrEmpty(vObjUsuario.TipoLogin))
                 {
                     await Application.Current.MainPage.DisplayAlert("Advertencia", "No se tiene una cuenta activa para el usuario " + vObjUsuario.IdPersona + " active la cuenta desde la opción ACTIVAR CUENTA", "Aceptar");
+                    this.IsRunning = false;
+                    this.IsEnabled = true;
+                    return;
                 }
                 else
                 {
@@ -175,6 +178,11 @@ namespace WebService2.ViewModel.Autorizacion
                     this.IsEnabled = true;
                     return;
                 }
+            }
+            else
+            {
+                await Application.Current.MainPage.DisplayAlert("Advertencia", "No se pudo iniciar sesión, vuelva a intentar más tarde", "Aceptar");
+                this.IsEnabled = true;
             }
         }
         public ICommand AccesoContratoCommand

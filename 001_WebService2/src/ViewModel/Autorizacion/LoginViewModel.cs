@@ -164,7 +164,7 @@ namespace WebService2.ViewModel.Autorizacion
                 {
                     await Application.Current.MainPage.DisplayAlert("Advertencia", $"No se encontro ningún cliente con el número de CI {UsuarioCi}", "Aceptar");
                 }
-                if (vObjResultado != null)
+                else if (vObjResultado != null)
                 {
                     bool vEstado = false;
                     foreach (TitularesContratoModel vTitular in vObjResultado)
@@ -231,6 +231,12 @@ namespace WebService2.ViewModel.Autorizacion
                                     IsEnabled = true;
                                     return;
                                 }
+                            }
+                            else
+                            {
+                                await Application.Current.MainPage.DisplayAlert("Advertencia", "No se pudo iniciar sesión, vuelva a intentar más tarde", "Aceptar");
+                                IsEnabled = true;
+                                return;
                             }
                         }                        
                     }

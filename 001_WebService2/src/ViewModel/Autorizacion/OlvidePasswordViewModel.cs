@@ -78,6 +78,9 @@ namespace WebService2.ViewModel.Autorizacion
                 if (string.IsNullOrEmpty(vObjUsuario.TipoLogin))
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Advertencia", $"No se tiene una cuenta activa para el usuario {vObjUsuario.IdPersona} active la cuenta desde la opción ACTIVAR CUENTA", "Aceptar");
+                    IsRunning = false;
+                    IsEnabled = true;
+                    return;
                 }
                 else if (vObjUsuario.TipoLogin  == "SMS")
                 {
@@ -108,6 +111,11 @@ namespace WebService2.ViewModel.Autorizacion
                     await App.Navigator.PopAsync();
                     return;
                 }
+                IsEnabled = true;
+            }
+            else
+            {
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Advertencia", "No se pudo restablecer la contraseña, vuelva a intentar más tarde", "Aceptar");
                 IsEnabled = true;
             }
         }

@@ -171,7 +171,7 @@ namespace WebService2.ViewModel.Autorizacion
         {
             AltoIndicador = 40;
             IsRunning = true;
-            this.isEnabled = false;
+            this.IsEnabled = false;
             DatosClienteModel vObjDatosCliente = new DatosClienteModel();
             vObjDatosCliente = await App.ManagerCrm.GetObtenerDatosClienteAsyn(pIdPersona);
 
@@ -187,7 +187,7 @@ namespace WebService2.ViewModel.Autorizacion
 
             }
             IsRunning = false;
-            this.isEnabled = true;
+            this.IsEnabled = true;
             AltoIndicador = 0;
         }
 

@@ -25,8 +25,8 @@ namespace WebService2.ViewModels.Autorizacion
 
         public LoginViewModel(IAupService AupService, IAutenticacionService AutenService)
         {
-            _AupService = SimpleIoc.Default.GetInstance<IAupService>();
-            _AutenService = SimpleIoc.Default.GetInstance<IAutenticacionService>();
+            _AupService = AupService;
+            _AutenService = AutenService;
             InicializarPickers();
         }
 
@@ -346,7 +346,7 @@ namespace WebService2.ViewModels.Autorizacion
                 //Login por Fecha
                 if (EstadoFecha)
                 {
-                    if (UsuarioCi != null && UsuarioCi.Trim().Length >= 4 && ExtensionSeleccionado != null && DiaSeleccionado != null
+                    if (UsuarioCi != null && UsuarioCi.Trim().Length >= 4 && DiaSeleccionado != null
                     && MesSeleccionado != null && AnioSeleccionado != null)
                     {
 

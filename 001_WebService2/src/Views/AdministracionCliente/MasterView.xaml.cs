@@ -14,6 +14,8 @@ namespace WebService2.Views.AdministracionCliente
            
             InitializeComponent();
             App.Navigator = Navigator;
+            if (App.Master != null)
+                Xamarin.Forms.Application.Current.PageAppearing -= App.Master.OnPageAppearing;
             App.Master = this;
 
             Xamarin.Forms.Application.Current.PageAppearing += OnPageAppearing;
