@@ -1,7 +1,6 @@
 // Public queries: payment places, payment channels per city, obituaries by city (also in the root
 // menu's body) and burial records, through the real App on the stand-in device against the CRM
 // stand-in.
-using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using WebService2.Views.AdministracionCliente;
@@ -128,11 +127,8 @@ namespace WebService2.Tests
             Aviso("Debe ser más específico");
 
             // Un CRM que no da direccion para la clave deja la pagina de canales como esta.
-            string vUrlCrm = Environment.GetEnvironmentVariable("CRM_URL");
-            try
+            using (Entorno.ConCrmPropio(() => Entorno.NuevaApp(), "/api/publico/puntos-cobro/Kantutani"))
             {
-                Environment.SetEnvironmentVariable("CRM_URL", vUrlCrm.TrimEnd('/') + "/sin-puntos/");
-                Entorno.NuevaApp();
                 int vUrls = Entorno.Urls.Count;
                 Assert.Equal("", Entorno.Ejecutar("menu"));
                 Hacer("tap", "CANALES DE PAGO");
@@ -141,11 +137,6 @@ namespace WebService2.Tests
                 System.Threading.Thread.Sleep(500);
                 Assert.Equal(vUrls, Entorno.Urls.Count);
                 Assert.IsType<CiudadEntidadPagoView>(Entorno.PaginaActual);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CRM_URL", vUrlCrm);
-                Entorno.NuevaApp();
             }
         }
     }
