@@ -1,4 +1,4 @@
-// AspNetHost: a stand-in for IIS for this project's web service (001_WebService2/web), run under Mono.
+// AspNetHost: a stand-in for IIS for this project's web service (WebService2/web), run under Mono.
 // It hosts an ASP.NET site folder and serves it from HttpListener on a loopback port.
 // Usage: mono AspNetHost.exe [site folder] [port]   (defaults: current folder, 127.0.0.1:8090)
 using System;

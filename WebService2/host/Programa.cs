@@ -1,4 +1,4 @@
-// The start program: does what the Android head (002_WebService2Droid) does and no more. It
+// The start program: does what the Android head (WebService2.Droid) does and no more. It
 // starts Forms on the stand-in phone (stubs/Device), registers the platform's
 // IAppVersionAndBuild, creates the App on the main thread and starts it; then it shows the
 // current page as text and reads commands (tap N, type N text, pick N index, toggle N, tab N,

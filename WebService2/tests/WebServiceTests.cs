@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WebService2.Tests
 {
-	// Runs the ASMX web service (001_WebService2/web) under Mono in stubs/AspNetHost, which must be built first.
+	// Runs the ASMX web service (WebService2/web) under Mono in stubs/AspNetHost, which must be built first.
 	public class WebServiceTests : IDisposable
 	{
 		const string HelloWorld = "<string xmlns=\"http://tempuri.org/\">Hello World</string>";
@@ -22,8 +22,8 @@ namespace WebService2.Tests
 			var root = new DirectoryInfo(AppContext.BaseDirectory);
 			while (!Directory.Exists(Path.Combine(root.FullName, "stubs"))) root = root.Parent ?? throw new DirectoryNotFoundException("no stubs folder above " + AppContext.BaseDirectory);
 			string exe = Path.Combine(root.FullName, "stubs", "AspNetHost", "bin", "AspNetHost.exe");
-			string site = Path.Combine(root.FullName, "001_WebService2", "web");
-			Assert.True(File.Exists(exe) && File.Exists(Path.Combine(site, "bin", "WebService2.Web.dll")), "build 001_WebService2/web and stubs/AspNetHost first");
+			string site = Path.Combine(root.FullName, "WebService2", "web");
+			Assert.True(File.Exists(exe) && File.Exists(Path.Combine(site, "bin", "WebService2.Web.dll")), "build WebService2/web and stubs/AspNetHost first");
 
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
