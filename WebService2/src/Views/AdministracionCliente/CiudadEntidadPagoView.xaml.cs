@@ -22,7 +22,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            Launcher.OpenAsync(new Uri(string.Format("https://empresa-pagos.example", string.Empty)));
+            Launcher.OpenAsync(new Uri("https://empresa-pagos.example"));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var uri = new Uri(string.Format("https://vallesereno.example", string.Empty));
+            var uri = new Uri("https://vallesereno.example");
             Launcher.OpenAsync(uri);
         }
     }

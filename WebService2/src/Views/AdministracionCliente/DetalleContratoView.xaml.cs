@@ -24,7 +24,7 @@ namespace WebService2.Views.AdministracionCliente
 
         void WebEmpresa_Activated(System.Object sender, System.EventArgs e)
         {
-            var uri = new Uri(String.Format($"https://empresa.example", string.Empty));
+            var uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
     }

@@ -28,7 +28,7 @@ namespace WebService2.Views.AdministracionCliente
 
         void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var uri = new Uri(string.Format("https://empresa.example", string.Empty));
+            var uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
 
@@ -36,15 +36,15 @@ namespace WebService2.Views.AdministracionCliente
         {
             if (e.Value)
             {
-                List<CuotasPendientesPagoModel> l = MainViewModel.GetInstance().DetalleDeudaContratoPromocion.ColDetalleDeudaContrato.Where(p=>p.Selected).Select(p=>p.Data).ToList();
-                short max = l.Max(p => p.NumeroCuota);
+                List<CuotasPendientesPagoModel> lista = MainViewModel.GetInstance().DetalleDeudaContratoPromocion.ColDetalleDeudaContrato.Where(p=>p.Selected).Select(p=>p.Data).ToList();
+                short max = lista.Max(p => p.NumeroCuota);
                 MainViewModel.GetInstance().DetalleDeudaContratoPromocion.Activar(max);
             }
             else
             {
-                List<CuotasPendientesPagoModel> l = MainViewModel.GetInstance().DetalleDeudaContratoPromocion.ColDetalleDeudaContrato.Where(p => !p.Selected).Select(p => p.Data).ToList();
-                short max = l.Min(p => p.NumeroCuota);
-                MainViewModel.GetInstance().DetalleDeudaContratoPromocion.Desactivar(max);
+                List<CuotasPendientesPagoModel> lista = MainViewModel.GetInstance().DetalleDeudaContratoPromocion.ColDetalleDeudaContrato.Where(p => !p.Selected).Select(p => p.Data).ToList();
+                short min = lista.Min(p => p.NumeroCuota);
+                MainViewModel.GetInstance().DetalleDeudaContratoPromocion.Desactivar(min);
             }
    
         }

@@ -21,7 +21,7 @@ namespace WebService2.Views.AdministracionCliente
             Application.Current.MainPage = new MasterView ();
         }
         void WebEmpresa_Activated(object sender, EventArgs e) {
-            var link = new Uri(string.Format($"https://empresa.example", string.Empty));
+            var link = new Uri("https://empresa.example");
             Launcher.OpenAsync(link);
         }
 

@@ -45,8 +45,7 @@ namespace WebService2.Views.AdministracionCliente
         }
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            // The format string has no placeholders, so its argument is ignored.
-            Uri uri = new Uri(String.Format("https://empresa.example", string.Empty));
+            Uri uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
     }

@@ -28,7 +28,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var uri = new Uri(string.Format("https://empresa.example", string.Empty));
+            var uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
 
@@ -36,9 +36,9 @@ namespace WebService2.Views.AdministracionCliente
         {
             if (e.Value)
             {
-                List<CuotasPendientesPagoModel> cuotasNoSeleccionadas = MainViewModel.GetInstance().DetalleDeudaContrato.ColDetalleDeudaContrato.Where(p => p.Selected).Select(p => p.Data).ToList();
-                short primeraCuotaNoSeleccionada = cuotasNoSeleccionadas.Max(p => p.NumeroCuota);
-                MainViewModel.GetInstance().DetalleDeudaContrato.Activar(primeraCuotaNoSeleccionada);
+                List<CuotasPendientesPagoModel> cuotasSeleccionadas = MainViewModel.GetInstance().DetalleDeudaContrato.ColDetalleDeudaContrato.Where(p => p.Selected).Select(p => p.Data).ToList();
+                short ultimaCuotaSeleccionada = cuotasSeleccionadas.Max(p => p.NumeroCuota);
+                MainViewModel.GetInstance().DetalleDeudaContrato.Activar(ultimaCuotaSeleccionada);
             }
             else
             {

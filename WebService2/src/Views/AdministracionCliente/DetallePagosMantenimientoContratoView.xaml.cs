@@ -26,7 +26,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            Uri uri = new Uri(string.Format("https://www.empresa.example", string.Empty));
+            Uri uri = new Uri("https://www.empresa.example");
             Xamarin.Essentials.Launcher.OpenAsync(uri);
         }
 
@@ -41,8 +41,8 @@ namespace WebService2.Views.AdministracionCliente
             else
             {
                 List<CuotasPendientesPagoModel> lista = MainViewModel.GetInstance().DetalleDeudaContrato.ColDetalleDeudaContrato.Where(p => !p.Selected).Select(p => p.Data).ToList();
-                short ultimaCuota = lista.Min(p => p.NumeroCuota);
-                MainViewModel.GetInstance().DetalleDeudaContrato.Desactivar(ultimaCuota);
+                short primeraCuota = lista.Min(p => p.NumeroCuota);
+                MainViewModel.GetInstance().DetalleDeudaContrato.Desactivar(primeraCuota);
             }
         }
     }

@@ -20,7 +20,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, System.EventArgs e)
         {
-            var url = new System.Uri(string.Format("https://www.empresa.example", string.Empty));
+            var url = new System.Uri("https://www.empresa.example");
             Xamarin.Essentials.Launcher.OpenAsync(url);
         }
     }

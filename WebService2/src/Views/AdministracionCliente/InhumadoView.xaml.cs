@@ -30,7 +30,7 @@ namespace WebService2.Views.AdministracionCliente
 
         void WebEmpresa_Activated(object sender, System.EventArgs e)
         {
-            var uri = new System.Uri(string.Format("https://cementerio.example", string.Empty));
+            var uri = new System.Uri("https://cementerio.example");
             Launcher.OpenAsync(uri);
         }
 
@@ -38,19 +38,19 @@ namespace WebService2.Views.AdministracionCliente
 
         void pickerCiudad_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            if (sender is Picker compla)
+            if (sender is Picker picker)
             {
                 // Indexes follow the XAML item order: LA PAZ 0 → 2, COCHABAMBA 1 → 3, SANTA CRUZ 2
                 // → 7; index -1 (nothing picked) leaves Ciudad unchanged.
-                if (compla.SelectedIndex == 0)
+                if (picker.SelectedIndex == 0)
                 {
                     MainViewModel.GetInstance().Inhumados.Ciudad = 2;
                 }
-                else if (compla.SelectedIndex == 1)
+                else if (picker.SelectedIndex == 1)
                 {
                     MainViewModel.GetInstance().Inhumados.Ciudad =3;
                 }
-                else if (compla.SelectedIndex == 2)
+                else if (picker.SelectedIndex == 2)
                 {
                     MainViewModel.GetInstance().Inhumados.Ciudad =7;
                 }

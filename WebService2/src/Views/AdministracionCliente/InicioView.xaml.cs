@@ -16,7 +16,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            Uri uri = new Uri(string.Format("https://empresa.example", string.Empty));
+            Uri uri = new Uri("https://empresa.example");
             Xamarin.Essentials.Launcher.OpenAsync(uri);
         }
     }

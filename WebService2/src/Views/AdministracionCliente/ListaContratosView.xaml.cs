@@ -24,7 +24,7 @@ namespace WebService2.Views.AdministracionCliente
 
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var url = new System.Uri(string.Format("{0}", "https://empresa.example"));
+            var url = new System.Uri("https://empresa.example");
             Launcher.OpenAsync(url);
         }
 

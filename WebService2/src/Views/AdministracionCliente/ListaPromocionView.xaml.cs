@@ -23,7 +23,7 @@ namespace WebService2.Views.AdministracionCliente
         }
         void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var url = new Uri(string.Format("https://www.empresa.example", string.Empty));
+            var url = new Uri("https://www.empresa.example");
             Launcher.OpenAsync(url);
         }
         #endregion

@@ -17,7 +17,7 @@ namespace WebService2.Views.AdministracionCliente
             InitializeComponent();            
         }
 
-        public async void b_clicked(object sender, EventArgs e)
+        public async void BtnUbicacion_Clicked(object sender, EventArgs e)
         {
             // CommandParameter holds the row's NombreCompletoLink string, and new Uri throws if
             // that string is null or not an absolute URI.

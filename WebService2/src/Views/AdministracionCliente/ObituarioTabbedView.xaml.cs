@@ -24,7 +24,7 @@ namespace WebService2.Views.AdministracionCliente
             App.Navigator.BarTextColor = Color.White;
         }
 
-        public ObituarioTabbedView(int Ciudad)
+        public ObituarioTabbedView(int pCiudad)
         {
             // This overload only loads the layout and leaves App.Navigator's bar colours as they
             // were.
@@ -42,7 +42,7 @@ namespace WebService2.Views.AdministracionCliente
 
         void WebEmpresa_Activated(System.Object sender, System.EventArgs e)
         {
-            Uri uri = new Uri($"https://empresa.example{string.Empty}");
+            Uri uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
         #endregion

@@ -26,7 +26,7 @@ namespace WebService2.Views.Autorizacion
 
         private void WebEmpresa_Activated(object sender, System.EventArgs e)
         {
-            Uri url = new Uri(string.Format("https://company.example", string.Empty));
+            Uri url = new Uri("https://company.example");
             Launcher.OpenAsync(url);
         }
     }

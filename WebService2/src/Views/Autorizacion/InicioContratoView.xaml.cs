@@ -25,15 +25,15 @@ namespace WebService2.Views.Autorizacion
 
         private void WebEmpresa_Activated(object sender, System.EventArgs e)
         {
-            var uri = new Uri(string.Format("https://empresa.example", string.Empty));
+            var uri = new Uri("https://empresa.example");
             Launcher.OpenAsync(uri);
         }
 
-        private void pickerCI_SelectedIndexChanged(object sender, EventArgs e)
+        private void pickerContrato_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (sender is Picker pic)
+            if (sender is Picker picker)
             {
-                if (pic.SelectedItem != null)
+                if (picker.SelectedItem != null)
                 {
                     Application.Current.MainPage.DisplayAlert("Información", "Debe ingresar su fecha de nacimiento", "Aceptar");
                 }

@@ -22,7 +22,7 @@ namespace WebService2.Views.Autorizacion
         }
         private void WebEmpresa_Activated(object sender, EventArgs e)
         {
-            var uri = new Uri(string.Format("https://www.company.example", string.Empty));
+            var uri = new Uri("https://www.company.example");
             Launcher.OpenAsync(uri);
         }
 

@@ -27,7 +27,7 @@ namespace WebService2.Views.Autorizacion
 
         void WebEmpresa_Activated(System.Object sender,System.EventArgs e)
         {
-            Uri uri = new Uri(string.Format("https://www.empresa.example", string.Empty));
+            Uri uri = new Uri("https://www.empresa.example");
             Launcher.OpenAsync(uri);
         }
 
