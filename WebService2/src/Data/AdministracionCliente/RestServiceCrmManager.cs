@@ -120,7 +120,7 @@ namespace WebService2.Data.AdministracionCliente
             => restService.GetAsync<List<EntidadPagoModel>>($"api/publico/entidades-pago?filtro={Uri.EscapeDataString(pFiltro ?? string.Empty)}");
 
         /// <summary>La direccion de la pagina web del punto de cobro guardada bajo la clave; vacia si no hay.</summary>
-        public Task<string> OntenerUrlPaginaWebPuntoCobro(string pClave)
+        public Task<string> ObtenerUrlPaginaWebPuntoCobro(string pClave)
             => restService.GetAsync<string>($"api/publico/puntos-cobro/{Uri.EscapeDataString(pClave)}");
 
         public Task<ObservableCollection<ServiciosFunerariosModel>> GetObtenerServiciosFunerariosAsyn(int pCiudad)

@@ -40,7 +40,7 @@ namespace WebService2.ViewModel.AdministracionCliente
         /// </summary>
         private async void EntidadPagoLaPaz()
         {
-            string vUrlPaginaWeb = await App.ManagerCrm.OntenerUrlPaginaWebPuntoCobro("Kantutani");
+            string vUrlPaginaWeb = await App.ManagerCrm.ObtenerUrlPaginaWebPuntoCobro("Kantutani");
             if (!string.IsNullOrEmpty(vUrlPaginaWeb))
                 await Launcher.OpenAsync(vUrlPaginaWeb);    
         }
@@ -51,7 +51,7 @@ namespace WebService2.ViewModel.AdministracionCliente
         /// </summary>
         private async void EntidadPagoCochabamba()
         {
-            string vUrlPaginaWeb = await App.ManagerCrm.OntenerUrlPaginaWebPuntoCobro("Concordia");
+            string vUrlPaginaWeb = await App.ManagerCrm.ObtenerUrlPaginaWebPuntoCobro("Concordia");
             if (!string.IsNullOrEmpty(vUrlPaginaWeb))
                 await Launcher.OpenAsync(vUrlPaginaWeb);
         }
@@ -62,7 +62,7 @@ namespace WebService2.ViewModel.AdministracionCliente
         /// </summary>
         private async void EntidadPagoSantaCruz()
         {
-            string vUrlPaginaWeb = await App.ManagerCrm.OntenerUrlPaginaWebPuntoCobro("Misiones");
+            string vUrlPaginaWeb = await App.ManagerCrm.ObtenerUrlPaginaWebPuntoCobro("Misiones");
             if (!string.IsNullOrEmpty(vUrlPaginaWeb))
                 await Launcher.OpenAsync(vUrlPaginaWeb);
         }

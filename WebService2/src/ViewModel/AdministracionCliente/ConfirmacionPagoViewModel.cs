@@ -35,7 +35,7 @@ namespace WebService2.ViewModel.AdministracionCliente
         #endregion
 
         #region Constructores
-        public ConfirmacionPagoViewModel(long pIdDocumento, int pNumeroPlan, string pMoneda, decimal pMontoTotal, string pCuotas, int pNumeroCuotas, int pCero, string pProducto, string pNit, string pNombreFactura, decimal pTipoCambio)
+        public ConfirmacionPagoViewModel(long pIdDocumento, int pNumeroPlan, string pMoneda, decimal pMontoTotal, string pCuotas, int pNumeroCuotas, int pIdPromocion, string pProducto, string pNit, string pNombreFactura, decimal pTipoCambio)
         {
             apiService = new ApiService();
             _idDocumento = pIdDocumento;

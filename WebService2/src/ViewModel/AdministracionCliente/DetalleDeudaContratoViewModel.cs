@@ -166,9 +166,9 @@ namespace WebService2.ViewModel.AdministracionCliente
                 return;
             }
 
-            var ColPromocion = await App.ManagerCrm.GetObtenerListaPromocionesAsyn(pIdEmpresa, pIdUnidadNegocio, pPlataforma);
+            var vColPromocion = await App.ManagerCrm.GetObtenerListaPromocionesAsyn(pIdEmpresa, pIdUnidadNegocio, pPlataforma);
 
-            if (ColPromocion != null && ColPromocion.Count == 0)
+            if (vColPromocion != null && vColPromocion.Count == 0)
             {
                 AltoPromocion = 0;                
             }
@@ -206,7 +206,7 @@ namespace WebService2.ViewModel.AdministracionCliente
                 return;
             }
 
-            ColDetalleDeudaContrato = await App.ManagerCrm.GetObtieneListaCuotasPendientesPorContratoAsyn((pIdDocumento), pNumeroPlan);
+            ColDetalleDeudaContrato = await App.ManagerCrm.GetObtieneListaCuotasPendientesPorContratoAsyn(pIdDocumento, pNumeroPlan);
 
             // Not awaited, so the promotion request proceeds while the checks below run.
             this.ObtenerListaPromocion(IdEmpresa.ToString(), IdUnidadNegocio.ToString(), "TODOS");
@@ -311,10 +311,10 @@ namespace WebService2.ViewModel.AdministracionCliente
             MontoTotal = 0;
 
             //Se verifica cuales son las cuotas a las que se les desea realizar un pago
-            var Activo = ColDetalleDeudaContrato.Where(p => p.Selected).Select(p => p.Data).ToList();
+            var vSeleccion = ColDetalleDeudaContrato.Where(p => p.Selected).Select(p => p.Data).ToList();
 
             //Se realiza la sumatoria del valor de las couotas y de las multas
-            foreach (var l in Activo)
+            foreach (var l in vSeleccion)
             {
                 // Each ticked installment adds its amount plus its late fee. Example: installments
                 // of 100 with fee 5 and 100 with fee 0 give MontoTotal 205.

@@ -109,15 +109,15 @@ namespace WebService2.ViewModel.AdministracionCliente
         /// OnObtenerListaDetalleContrato can use them. The shared Producto assignment runs after
         /// the load has started, not after it finishes.
         /// </summary>
-        public DetallePagosContratoViewModel(ContratoItemViewModel pParametro)
+        public DetallePagosContratoViewModel(ContratoItemViewModel pContrato)
         {            
-            this.IdDocumento = pParametro.IdDocumento;
-            this.Producto = pParametro.Producto;
-            this.IdEmpresa = pParametro.IdEmpresa;
-            this.IdUnidadNegocio = pParametro.IdUnidadNegocio;
+            this.IdDocumento = pContrato.IdDocumento;
+            this.Producto = pContrato.Producto;
+            this.IdEmpresa = pContrato.IdEmpresa;
+            this.IdUnidadNegocio = pContrato.IdUnidadNegocio;
             apiService = new ApiService();
-            this.ObtenerListaDetalleContrato(pParametro.IdDocumento);
-            MainViewModel.GetInstance().Producto = pParametro.Producto;
+            this.ObtenerListaDetalleContrato(pContrato.IdDocumento);
+            MainViewModel.GetInstance().Producto = pContrato.Producto;
         }
 
 
@@ -158,7 +158,7 @@ namespace WebService2.ViewModel.AdministracionCliente
             // would otherwise read from ColDetallePagosContrato after it had been swapped for the
             // new empty collection. Only the first character is compared, so "01" and "0" are kept
             // while "FA" and an empty or missing code are dropped.
-            List<PagosRealizadosModel> vColPagosRealizados = this.ColDetallePagosContrato?.Where(p => p.IdPlantillaMovimiento?.StartsWith("0") == true).Select(p => p).ToList();
+            List<PagosRealizadosModel> vColPagosRealizados = this.ColDetallePagosContrato?.Where(p => p.IdPlantillaMovimiento?.StartsWith("0") == true).ToList();
 
             // Both branches end with a fresh collection instance, so when nothing matches, the
             // screen binds to an empty list rather than the unfiltered one.
@@ -196,14 +196,12 @@ namespace WebService2.ViewModel.AdministracionCliente
         /// </summary>
         public ObservableCollection<PagosRealizadosModel> CargaPrueba()
         {
-            ObservableCollection<PagosRealizadosModel> ps = new ObservableCollection<PagosRealizadosModel>()
+            return new ObservableCollection<PagosRealizadosModel>()
             {
                 new PagosRealizadosModel{CuotaMora = 20, Fecha = DateTime.Now, NumeroCuota = 1, IdContrato= 11, FechaPago = DateTime.Now, IdDocumentoMovimiento = 213, IdPlantillaMovimiento = "FA", NumeroCuotasActual = 1, PorcentajePagado = 300, SaldoCuota = 1, ValorCuota = 1, ValorMora = 1, ValorPagado = 1, Origen = "CAJA", LinkDocumento = "http://www.google.com"},
                 new PagosRealizadosModel{CuotaMora = 20, Fecha = DateTime.Now, NumeroCuota = 1, IdContrato= 11, FechaPago = DateTime.Now, IdDocumentoMovimiento = 213, IdPlantillaMovimiento = "FA", NumeroCuotasActual = 1, PorcentajePagado = 300, SaldoCuota = 1, ValorCuota = 1, ValorMora = 1, ValorPagado = 1, Origen = "CICLOS", LinkDocumento = "http://www.google.com"},
                 new PagosRealizadosModel{CuotaMora = 20, Fecha = DateTime.Now, NumeroCuota = 1, IdContrato= 11, FechaPago = DateTime.Now, IdDocumentoMovimiento = 213, IdPlantillaMovimiento = "FA", NumeroCuotasActual = 1, PorcentajePagado = 300, SaldoCuota = 1, ValorCuota = 1, ValorMora = 1, ValorPagado = 1, Origen = "CICLOS", LinkDocumento = "http://www.google.com"},
             };
-
-            return ps;
         }
 
         #region BuscarPromocion

@@ -45,11 +45,11 @@ namespace WebService2.ViewModel.AdministracionCliente
         #endregion
 
         #region Constructores
-        public DetallePagosMantenimientoContratoViewModel(ContratoItemViewModel pParametro)
+        public DetallePagosMantenimientoContratoViewModel(ContratoItemViewModel pContrato)
         {
-            IdDocumento = pParametro.IdDocumento;
+            IdDocumento = pContrato.IdDocumento;
             apiService = new ApiService();
-            ObtenerListaDetalleContrato(pParametro.IdDocumento);
+            ObtenerListaDetalleContrato(pContrato.IdDocumento);
         }
         #endregion
 

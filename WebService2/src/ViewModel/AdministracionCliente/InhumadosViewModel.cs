@@ -58,7 +58,7 @@ namespace WebService2.ViewModel.AdministracionCliente
         public bool IsRefreshing
         {
             get { return this._isRefreshing; }
-            set { this.SetProperty(ref this._isRefreshing, value); ; }
+            set { this.SetProperty(ref this._isRefreshing, value); }
         }
         #endregion Properties
 

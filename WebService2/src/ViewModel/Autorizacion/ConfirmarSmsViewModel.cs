@@ -29,42 +29,42 @@ namespace WebService2.ViewModel.Autorizacion
         public string Celular
         {
             get { return _Celular; }
-            set { SetProperty<string>(ref this._Celular, value, "Celular"); }
+            set { SetProperty(ref this._Celular, value); }
         }
         public string Tipo
         {
             get { return _Tipo; }
-            set { SetProperty<string>(ref this._Tipo, value, "Tipo"); }
+            set { SetProperty(ref this._Tipo, value); }
         }
         public string Usuario
         {
             get { return usuario; }
-            set { SetProperty<string>(ref this.usuario, value, "Usuario"); }
+            set { SetProperty(ref this.usuario, value); }
         }
         public string ClaveAcceso
         {
             get { return claveAcceso; }
-            set { SetProperty<string>(ref this.claveAcceso, value, "ClaveAcceso"); }
+            set { SetProperty(ref this.claveAcceso, value); }
         }
         public string CodigoSms
         {
             get { return codigoSms; }
-            set { SetProperty<string>(ref this.codigoSms, value, "CodigoSms"); }
+            set { SetProperty(ref this.codigoSms, value); }
         }
         public bool IsEnabled
         {
             get { return this.isEnabled; }
-            set { this.SetProperty(ref this.isEnabled, value, "IsEnabled"); }
+            set { this.SetProperty(ref this.isEnabled, value); }
         }
         public bool IsRunning
         {
             get { return this._isRunning; }
-            set { this.SetProperty(ref this._isRunning, value, "IsRunning"); }
+            set { this.SetProperty(ref this._isRunning, value); }
         }
         #endregion
 
         #region Constructor
-        public ConfirmarSmsViewModel(string pUsuario, string pClaveAcceso, string pTipo, string pCelular, bool vTieneCuenta)
+        public ConfirmarSmsViewModel(string pUsuario, string pClaveAcceso, string pTipo, string pCelular, bool pTieneCuenta)
         {
             this.apiService = new ApiService();
             this.IsEnabled = true;
@@ -72,7 +72,7 @@ namespace WebService2.ViewModel.Autorizacion
             ClaveAcceso = pClaveAcceso;
             Tipo = pTipo;
             Celular = pCelular;
-            TieneCuenta = vTieneCuenta;
+            TieneCuenta = pTieneCuenta;
         }
         #endregion
 
@@ -100,7 +100,7 @@ namespace WebService2.ViewModel.Autorizacion
                 }
                 else
                 {
-                    vObjResultado = (await App.ManagerCrm.GetVerificarCodigoAsyn(Convert.ToInt64(ClaveAcceso), CodigoSms));
+                    vObjResultado = await App.ManagerCrm.GetVerificarCodigoAsyn(Convert.ToInt64(ClaveAcceso), CodigoSms);
 
                     if (!vObjResultado.EsValido)
                         await Application.Current.MainPage.DisplayAlert("Advertencia", vObjResultado.MensajeResultado, "Aceptar");
@@ -119,7 +119,7 @@ namespace WebService2.ViewModel.Autorizacion
                             MainViewModel.GetInstance().Inicio = new InicioViewModel();
 
                             if (vObjResultado.EsValido)
-                                vObjResultado = (await App.ManagerCrm.GetCambiarPasswordAsyn(Usuario, CodigoSms));
+                                vObjResultado = await App.ManagerCrm.GetCambiarPasswordAsyn(Usuario, CodigoSms);
 
                             if (vObjResultado.EsValido)
                             {
@@ -152,7 +152,7 @@ namespace WebService2.ViewModel.Autorizacion
                 this.IsEnabled = true;
                 return;
             }
-            vObjResultado = (await App.ManagerCrm.GetRenovarCodigoAsyn(Usuario, Tipo, Celular, "Misiones"));
+            vObjResultado = await App.ManagerCrm.GetRenovarCodigoAsyn(Usuario, Tipo, Celular, "Misiones");
             if (!vObjResultado.EsValido)
             {
                 await Application.Current.MainPage.DisplayAlert("Advertencia", vObjResultado.MensajeResultado, "Aceptar");

@@ -17,7 +17,7 @@ namespace WebService2.ViewModel.Autorizacion
     {
         #region Atributos
         private ApiService apiService;
-        private bool vTieneCuenta;
+        private bool _tieneCuenta;
         private bool _isVisible;
         private bool isEnabled;
         private string _NumeroContrato;
@@ -41,22 +41,22 @@ namespace WebService2.ViewModel.Autorizacion
         public bool IsEnabled
         {
             get { return this.isEnabled; }
-            set { this.SetProperty(ref this.isEnabled, value, "IsEnabled"); }
+            set { this.SetProperty(ref this.isEnabled, value); }
         }
         public string NumeroContrato
         {
             get { return _NumeroContrato; }
-            set { SetProperty<string>(ref this._NumeroContrato, value, "NumeroContrato"); }
+            set { SetProperty(ref this._NumeroContrato, value); }
         }
         public TitularesContratoModel TitularSelecionado
         {
             get { return _TitularSelecionado; }
-            set { SetProperty<TitularesContratoModel>(ref this._TitularSelecionado, value, "TitularSelecionado"); }
+            set { SetProperty(ref this._TitularSelecionado, value); }
         }
         public bool IsRunning
         {
             get { return this._isRunning; }
-            set { this.SetProperty(ref this._isRunning, value, "IsRunning"); }
+            set { this.SetProperty(ref this._isRunning, value); }
         }
         public List<TitularesContratoModel> ListaTitulares
         {
@@ -103,7 +103,7 @@ namespace WebService2.ViewModel.Autorizacion
             this.IsVisible = false;
             this.CargarObjetos();
         }
-        public InicioContratoViewModel(bool vSolicitaSms)
+        public InicioContratoViewModel(bool pSolicitaSms)
         {
             this.apiService = new ApiService();
             this.IsEnabled = true;
@@ -163,20 +163,20 @@ namespace WebService2.ViewModel.Autorizacion
                 return;
             }
             this.IsRunning = true;
-            ResultadoModel Resultado = new ResultadoModel();
+            ResultadoModel vObjResultado = new ResultadoModel();
 
             if (DiaSeleccionado == TitularSelecionado.FechaNacimiento.Day && MesSeleccionado.IdMes == TitularSelecionado.FechaNacimiento.Month && AnioSeleccionado == TitularSelecionado.FechaNacimiento.Year)
             {
-                Resultado = await App.ManagerCrm.GetIngresar("PROD", "<password>");
+                vObjResultado = await App.ManagerCrm.GetIngresar("PROD", "<password>");
                 string vToken = string.Empty;
                 this.IsRunning = false;
-                if (Resultado != null)
+                if (vObjResultado != null)
                 {
-                    if (Resultado.EsValido)
+                    if (vObjResultado.EsValido)
                     {
-                        if (Resultado.EsValido && Resultado.DatosAdicionales.ContainsKey("Token"))
+                        if (vObjResultado.EsValido && vObjResultado.DatosAdicionales.ContainsKey("Token"))
                         {
-                            vToken = Resultado.DatosAdicionales["Token"].ToString();
+                            vToken = vObjResultado.DatosAdicionales["Token"].ToString();
 
                             Settings.Usuario = TitularSelecionado.IdPersona;
                             Settings.Token = vToken;
@@ -190,7 +190,7 @@ namespace WebService2.ViewModel.Autorizacion
                     }
                     else
                     {
-                        await Application.Current.MainPage.DisplayAlert("Advertencia", Resultado.MensajeResultado, "Aceptar");
+                        await Application.Current.MainPage.DisplayAlert("Advertencia", vObjResultado.MensajeResultado, "Aceptar");
                         this.IsEnabled = true;
                         return;
                     }

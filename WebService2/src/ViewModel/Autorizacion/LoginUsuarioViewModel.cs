@@ -26,12 +26,12 @@ namespace WebService2.ViewModel.Autorizacion
         public bool IsEnabled
         {
             get { return this.isEnabled; }
-            set { this.SetProperty(ref this.isEnabled, value, "IsEnabled"); }
+            set { this.SetProperty(ref this.isEnabled, value); }
         }
         public bool IsRunning
         {
             get { return this._isRunning; }
-            set { this.SetProperty(ref this._isRunning, value, "IsRunning"); }
+            set { this.SetProperty(ref this._isRunning, value); }
         }
         public bool Selected
         {

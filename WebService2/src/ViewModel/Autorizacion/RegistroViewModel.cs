@@ -24,7 +24,7 @@ namespace WebService2.ViewModel.Autorizacion
         private ApiService apiService;
 
         // Atributos para el control
-        private bool vTieneCuenta = false;
+        private bool _tieneCuenta = false;
 
         // Variables globales para los switch
         private bool _selectedEmail;
@@ -65,10 +65,10 @@ namespace WebService2.ViewModel.Autorizacion
         /// <summary>
         /// Constructor que solo solicita SMS
         /// </summary>
-        /// <param name="vSolicitaSms"></param>
-         public RegistroViewModel(bool vSolicitaSms)
+        /// <param name="pSolicitaSms"></param>
+         public RegistroViewModel(bool pSolicitaSms)
          {
-                // The vSolicitaSms argument is never read; any call to this overload starts in SMS
+                // The pSolicitaSms argument is never read; any call to this overload starts in SMS
                 // mode with the switch locked.
                 apiService = new ApiService();
 
@@ -181,7 +181,7 @@ namespace WebService2.ViewModel.Autorizacion
                     vTipoSms = "INGRESO";
 
                 // Paso 1. Registramos la información  
-                if(!vTieneCuenta)
+                if(!_tieneCuenta)
                     vObjResultado = await App.ManagerCrm.GetRegistrarClienteAsyn(CelularSeleccionado.IdPersona, CelularSeleccionado.TelefonoCelular, "SMS");
 
                 // Paso 2. Solicitar Código de acceso
@@ -203,9 +203,9 @@ namespace WebService2.ViewModel.Autorizacion
                         vClaveAcceso = vObjResultado.DatosAdicionales["IdClaveAcceso"].ToString();
 
                     // Assigned on the shared MainViewModel before the push, so it is already set
-                    // when ConfirmarSmsView is created; vTieneCuenta and the code type travel with
+                    // when ConfirmarSmsView is created; _tieneCuenta and the code type travel with
                     // it.
-                    MainViewModel.GetInstance().ConfirmarSms = new ConfirmarSmsViewModel(CelularSeleccionado.IdPersona, vClaveAcceso, vTipoSms, CelularSeleccionado.TelefonoCelular, vTieneCuenta);
+                    MainViewModel.GetInstance().ConfirmarSms = new ConfirmarSmsViewModel(CelularSeleccionado.IdPersona, vClaveAcceso, vTipoSms, CelularSeleccionado.TelefonoCelular, _tieneCuenta);
                     await App.Navigator.PushAsync(new ConfirmarSmsView());
                 }
             }
@@ -225,7 +225,7 @@ namespace WebService2.ViewModel.Autorizacion
             ResultadoModel vObjResultado = new ResultadoModel();
             
             // Same validation order as SolicitarSms, but here registration always runs, whatever
-            // vTieneCuenta holds.
+            // _tieneCuenta holds.
             if (string.IsNullOrEmpty(NumeroCI)){
                 await Application.Current.MainPage.DisplayAlert("Advertencia", "Debe registrar su número de carnet", "Aceptar");
             }
@@ -286,7 +286,7 @@ namespace WebService2.ViewModel.Autorizacion
 
             // Paso 2. Verificamos si el usuario ya tiene cuenta
             UsuarioModel vObjUsuario = new UsuarioModel();
-            // When no user comes back, vObjUsuario stays a fresh UsuarioModel and vTieneCuenta
+            // When no user comes back, vObjUsuario stays a fresh UsuarioModel and _tieneCuenta
             // keeps whatever value it had before this call.
             if (vColUsuario != null && vColUsuario.Count > 0){
 
@@ -295,10 +295,10 @@ namespace WebService2.ViewModel.Autorizacion
                 vObjUsuario = vColUsuario[0];
                 if (string.IsNullOrEmpty(vObjUsuario.TipoLogin))
                 {
-                    vTieneCuenta = false;
+                    _tieneCuenta = false;
                 }
                 else {
-                    vTieneCuenta = true;
+                    _tieneCuenta = true;
                 }
             }
             // Paso 3. Realizamos una consulta para obtener los datos del cliente 

@@ -350,9 +350,9 @@ namespace WebService2.ViewModels.Autorizacion
                     && MesSeleccionado != null && AnioSeleccionado != null)
                     {
 
-                        string extensionBarril = Constantes.Constantes.AG.Extensiones.ExtensionBuscada(UsuarioCi);
+                        string extensionBuscada = Constantes.Constantes.AG.Extensiones.ExtensionBuscada(UsuarioCi);
 
-                        ExtensionDto extension = await _AutenService.ValidarExtensionPorCedula(extensionBarril, null);
+                        ExtensionDto extension = await _AutenService.ValidarExtensionPorCedula(extensionBuscada, null);
 
                         if (extension.CodExtension != 0)
                         {
@@ -363,7 +363,7 @@ namespace WebService2.ViewModels.Autorizacion
                             if (ValidarCamposCi())
                             {
                                 DependencyService.Get<ILoading>().Show(Constantes.Constantes.MensajesLoading.Comprobando);
-                                _Cliente = await LoginTipoUsuario(extensionBarril, UsuarioCi, Constantes.Constantes.Datos.ComodinClaveGenerica);
+                                _Cliente = await LoginTipoUsuario(extensionBuscada, UsuarioCi, Constantes.Constantes.Datos.ComodinClaveGenerica);
                                 DependencyService.Get<ILoading>().Hide();
 
                                 if (_Cliente.MntCode.Equals(Constantes.Constantes.Documentacion.Exito))
