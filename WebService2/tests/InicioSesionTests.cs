@@ -87,7 +87,7 @@ namespace WebService2.Tests
         }
         #endregion
 
-        #region Trabajos
+        #region Pruebas
         [Fact]
         public void MenuAbreCadaOpcionCierraseYCerrarSesionLoRehace()
         {

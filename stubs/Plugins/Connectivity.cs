@@ -7,10 +7,10 @@ namespace Plugin.Connectivity
 {
     public static class CrossConnectivity
     {
-        public static Conectividad Current { get; } = new Conectividad();
+        public static ConnectivityImplementation Current { get; } = new ConnectivityImplementation();
     }
 
-    public class Conectividad
+    public class ConnectivityImplementation
     {
         public bool IsConnected =>
             NetworkInterface.GetAllNetworkInterfaces().Any(i =>

@@ -19,7 +19,7 @@ namespace WebService2.Model.AdministracionCliente
         public string FechaHora { get; set; }
         public DateTime? FechaServicio
         {
-            get { if (!string.IsNullOrEmpty(FechaHora)) return DateTime.ParseExact(FechaHora, "yyyyMMdd", null); return (DateTime?)null; }
+            get { if (!string.IsNullOrEmpty(FechaHora)) return DateTime.ParseExact(FechaHora, "yyyyMMdd", null); return null; }
             set { }
         }
         public string FechaNacimiento { get; set; }
@@ -61,7 +61,7 @@ namespace WebService2.Model.AdministracionCliente
 
         public DateTime? FechaEntierro
         {
-            get { if (!string.IsNullOrEmpty(FechaInhumacion)) return DateTime.ParseExact(FechaInhumacion, "yyyyMMdd", null); return (DateTime?)null; }
+            get { if (!string.IsNullOrEmpty(FechaInhumacion)) return DateTime.ParseExact(FechaInhumacion, "yyyyMMdd", null); return null; }
             set { }
         }
 
@@ -83,19 +83,18 @@ namespace WebService2.Model.AdministracionCliente
 
         private async void Condolencia()
         {
-            bool answer = false;
-            answer = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(
+            bool answer = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(
             "Envio condolencias",
-            "Desea mandar Condolencias a la Familia de " + NombreCompleto.ToString(),
+            "Desea mandar Condolencias a la Familia de " + NombreCompleto,
             "Aceptar",
             "Cancelar");
 
             if (answer == true)
             {
-                Uri vUri = new Uri(String.Format("https://www.obituarios-norte.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString(), string.Empty));
-                if (IdDepartamento == 2) vUri = new Uri(String.Format("https://www.obituarios-norte.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString(), string.Empty));
-                if (IdDepartamento == 3) vUri = new Uri(String.Format("http://www.obituarios-centro.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString(), string.Empty));
-                if (IdDepartamento == 7) vUri = new Uri(String.Format("http://www.obituarios-sur.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString(), string.Empty));
+                Uri vUri = new Uri("https://www.obituarios-norte.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString());
+                if (IdDepartamento == 2) vUri = new Uri("https://www.obituarios-norte.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString());
+                if (IdDepartamento == 3) vUri = new Uri("http://www.obituarios-centro.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString());
+                if (IdDepartamento == 7) vUri = new Uri("http://www.obituarios-sur.example/obituario_proc.php?Seleccion=" + IdDocumento.ToString());
                 Xamarin.Forms.Device.OpenUri(vUri);
             }
         }

@@ -25,18 +25,15 @@ namespace WebService2.Services.Autorizacion
                 {
                     string json = await result.Content.ReadAsStringAsync();
                     JObject data = JObject.Parse(json);
-                    List<ExtensionDto> datos = data["Result"]["Lista"].ToObject<List<ExtensionDto>>();
-                    return datos;
+                    return data["Result"]["Lista"].ToObject<List<ExtensionDto>>();
                 }
                 else
                 {
-                    string json = await result.Content.ReadAsStringAsync();
-                    JObject data = JObject.Parse(json);
                     return new List<ExtensionDto>();
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return new List<ExtensionDto>();
             }
@@ -52,18 +49,15 @@ namespace WebService2.Services.Autorizacion
                 {
                     string json = await result.Content.ReadAsStringAsync();
                     JObject data = JObject.Parse(json);
-                    ExtensionDto datos = data["Result"]["ObjetoExtension"].ToObject<ExtensionDto>();
-                    return datos;
+                    return data["Result"]["ObjetoExtension"].ToObject<ExtensionDto>();
                 }
                 else
                 {
-                    string json = await result.Content.ReadAsStringAsync();
-                    JObject data = JObject.Parse(json);
                     return new ExtensionDto();
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return new ExtensionDto();
             }
